@@ -1,0 +1,14 @@
+namespace StockTaker
+{	
+	public enum TransactionType
+	{
+		ProcessCart = 0,
+		Physical,
+		DepartmentIssue,
+		DepartmentReturn,
+		InventoryRestockReq,
+		PatientIssue,
+		Initialize,
+        NumTransactionTypes
+	}
+}

@@ -1,0 +1,10 @@
+namespace StockTaker
+{
+	public enum UserType
+	{
+		StockReceiver = 0,
+		Manager,
+		Administrator,
+		User
+	}
+}

@@ -1,0 +1,250 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Data;
+using System.Threading;
+using StockTaker.Common.UI;
+
+namespace StockTaker
+{
+	/// <summary>
+	/// Summary description for UploadUserForm.
+	/// </summary>
+	public class UploadUserForm : System.Windows.Forms.Form
+	{
+		#region Constants
+		private const int k_TimerInterval			= 500;		// half second timer
+		private	const int k_NumAnimationCells		= 4;		// number of frames in the animation
+		#endregion
+
+		private string			    m_szUserFname;
+		private string				m_szUserLname;
+
+		private StockTaker.Common.UI.STButton cmdCancel;
+
+		private Bitmap				m_bmpAnim;
+		private Rectangle			m_AnimPos;
+		private Graphics			m_Graphic;
+		private	System.Drawing.Imaging.ImageAttributes	m_Attr = new System.Drawing.Imaging.ImageAttributes();	// Used to make black in the bitmap transparent
+
+		// Multi-threaded stuff for doing the animation
+		private System.Threading.Timer m_AniTimer = null;
+		private System.Windows.Forms.Timer tmrLoadTimer;
+		private int					m_CurAnimCell = 0;	// current cell of the animation
+		private System.Windows.Forms.Label lblDownloadingHfIds;
+		
+		private void InitializeComponent()
+		{
+			this.lblDownloadingHfIds = new System.Windows.Forms.Label();
+			this.cmdCancel = new StockTaker.Common.UI.STButton();
+			this.tmrLoadTimer = new System.Windows.Forms.Timer();
+			((System.ComponentModel.ISupportInitialize)(this.cmdCancel)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// lblDownloadingHfIds
+			// 
+			this.lblDownloadingHfIds.Font = new System.Drawing.Font("Arial Black", 12F, System.Drawing.FontStyle.Bold);
+			this.lblDownloadingHfIds.Location = new System.Drawing.Point(40, 16);
+			this.lblDownloadingHfIds.Name = "lblDownloadingHfIds";
+			this.lblDownloadingHfIds.Size = new System.Drawing.Size(160, 56);
+			this.lblDownloadingHfIds.Text = "Uploading New User";
+			this.lblDownloadingHfIds.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+			// 
+			// cmdCancel
+			// 
+			this.cmdCancel.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold);
+			this.cmdCancel.Location = new System.Drawing.Point(85, 248);
+			this.cmdCancel.Name = "cmdCancel";
+			this.cmdCancel.Size = new System.Drawing.Size(70, 32);
+			this.cmdCancel.TabIndex = 0;
+			this.cmdCancel.TextDefault = "Cancel";
+			this.cmdCancel.Click += new System.EventHandler(this.cmdCancel_Click);
+			// 
+			// tmrLoadTimer
+			// 
+			this.tmrLoadTimer.Tick += new System.EventHandler(this.tmrLoadTimer_Tick);
+			// 
+			// UploadUserForm
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+			this.ClientSize = new System.Drawing.Size(234, 288);
+			this.ControlBox = false;
+			this.Controls.Add(this.cmdCancel);
+			this.Controls.Add(this.lblDownloadingHfIds);
+			this.Name = "UploadUserForm";
+			this.Text = "StockReceiver";
+			this.Load += new System.EventHandler(this.UploadUserForm_Load);
+			this.Activated += new System.EventHandler(this.UploadUserForm_Activated);
+			((System.ComponentModel.ISupportInitialize)(this.cmdCancel)).EndInit();
+			this.ResumeLayout(false);
+
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			base.Dispose( disposing );
+		}
+
+		
+		public UploadUserForm(string szFname, string szLname)
+		{
+			InitializeComponent();
+			cmdCancel.UpdateButtonStyle();
+			m_bmpAnim = new Bitmap (System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("StockTaker.Graphics.animation2.bmp"));
+			m_szUserFname = szFname;
+			m_szUserLname = szLname;
+		}
+
+		private void UploadUserForm_Load(object sender, System.EventArgs e)
+		{
+			try
+			{
+				// center the animation
+
+				m_AnimPos.X = ((Screen.PrimaryScreen.Bounds.Width - (m_bmpAnim.Width/k_NumAnimationCells)) >> 1);
+				m_AnimPos.Y = ((Screen.PrimaryScreen.Bounds.Height - (m_bmpAnim.Height * 2)) >> 1);
+				
+				m_AnimPos.Width = (m_bmpAnim.Width/k_NumAnimationCells);
+				m_AnimPos.Height = m_bmpAnim.Height;
+                
+				m_Attr.SetColorKey(m_bmpAnim.GetPixel(0, 0), m_bmpAnim.GetPixel(0, 0));
+
+				m_Graphic = this.CreateGraphics();
+
+				m_Graphic.Clip = new Region(m_AnimPos);
+
+				// Create the timer callback which will just Kick off a thread
+				// every half second
+				TimerCallback ptrTimer = new TimerCallback(Draw);
+				// create the timer
+				m_AniTimer = new System.Threading.Timer(ptrTimer, null, k_TimerInterval, k_TimerInterval);
+
+				// Start the upload
+				StockListMgr.Instance.UploadUser(m_szUserFname, m_szUserLname);
+
+				tmrLoadTimer.Interval = k_TimerInterval;
+				tmrLoadTimer.Enabled  = true;
+			}
+			catch (System.Exception ex)
+			{
+				if (m_AniTimer != null)
+				{
+					m_AniTimer.Dispose();
+				}
+				tmrLoadTimer.Enabled  = false;
+				MessageBox.Show(ResMgr.Instance.GetString("UpUsrFrmFormLoadErr")+ex.Message,"Form Load Error",MessageBoxButtons.OK,MessageBoxIcon.None,MessageBoxDefaultButton.Button1);
+
+				this.Close();
+			}
+		}
+
+		private void tmrLoadTimer_Tick(object sender, System.EventArgs e)
+		{
+			// see if the load is done
+			if (StockListMgr.Instance.AscynResult != null &&
+					StockListMgr.Instance.AscynResult.IsCompleted)
+			{
+				try
+				{
+					// delay for a little
+					Thread.Sleep(100);
+
+					// Get the Mutext
+					StockListMgr.Instance.WebMethMutex.WaitOne();
+					tmrLoadTimer.Enabled  = false;
+
+					m_Graphic.Clear(Color.White);
+					m_AniTimer.Dispose();
+					
+
+					StockListMgr.Instance.AscynResult = null;
+					if (!StockListMgr.Instance.WebMethSuccess)
+					{
+						if (StockListMgr.Instance.WebMethCanceled)
+						{
+							this.Close();
+						}
+						else
+						{
+							MessageBox.Show(ResMgr.Instance.GetString("UpUsrFrmUploadErr")+ErrorHandler.Instance.ErrorMessage,"Download Failure",MessageBoxButtons.OK,MessageBoxIcon.None,MessageBoxDefaultButton.Button1);
+							this.Close();
+						}
+					}
+					else
+					{
+						UploadDownloadForm nextForm = new UploadDownloadForm();
+						nextForm.Show();
+						this.Close();
+					}
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show(ResMgr.Instance.GetString("UpUsrFrmUploadErr")+ex.Message,"Download Failure",MessageBoxButtons.OK,MessageBoxIcon.None,MessageBoxDefaultButton.Button1);
+					this.Close();
+				}
+				finally
+				{
+					try
+					{
+						StockListMgr.Instance.WebMethMutex.ReleaseMutex();
+					}
+					catch
+					{
+					}
+				}
+			}
+		}
+
+		private void Draw(object state)
+		{
+			if (m_Graphic == null)
+			{
+				return;
+			}
+
+			lock (this)
+			{
+				// next ani frame
+				m_CurAnimCell++;
+
+				if (m_CurAnimCell >= k_NumAnimationCells)
+				{
+					m_CurAnimCell = 0;
+				}
+
+				m_Graphic.Clear(Color.White);
+
+				m_Graphic.DrawImage(m_bmpAnim, m_AnimPos, m_CurAnimCell * m_bmpAnim.Width / k_NumAnimationCells, 0,
+									m_bmpAnim.Width / k_NumAnimationCells, m_bmpAnim.Height,
+									GraphicsUnit.Pixel, m_Attr);
+			}
+		}
+
+		private void cmdCancel_Click(object sender, System.EventArgs e)
+		{
+			if (StockListMgr.Instance.AscynResult != null)
+			{
+				StockListMgr.Instance.WebMethMutex.WaitOne();
+				StockListMgr.Instance.AscynResult.Abort();
+				StockListMgr.Instance.WebMethMutex.ReleaseMutex();
+
+				// delay for a little
+				Thread.Sleep(100);
+
+				if (StockListMgr.Instance.WebMethCanceled)
+				{
+					cmdCancel.Visible = false;
+				}
+			}
+		}
+
+		private void UploadUserForm_Activated(object sender, System.EventArgs e)
+		{
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+		}
+	}
+}
