@@ -192,7 +192,7 @@ namespace StockTaker
 			calcFlag = false;
 
 			// setup for pc, inv adj
-			if(StockListMgr.Instance.TransType == TransactionType.qtyAdjustment || StockListMgr.Instance.TransType == TransactionType.pcAdjustment)
+			if(StockListMgr.Instance.TransType == TransactionType.DepartmentIssue || StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				this.SetupFullSIP();
 				this.txtMIS.Visible = true;
@@ -217,7 +217,7 @@ namespace StockTaker
 			}
 
 			// setup for pex, phys
-			if(StockListMgr.Instance.TransType == TransactionType.pex || StockListMgr.Instance.TransType == TransactionType.physical)
+			if(StockListMgr.Instance.TransType == TransactionType.ProcessCart || StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				this.HideNumberPad();
 				this.txtMIS.Visible = false;
@@ -229,7 +229,7 @@ namespace StockTaker
 			}
 
 			//setup for inventory restock
-			if(StockListMgr.Instance.TransType == TransactionType.inventoryRestockReq)
+			if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				SetupFullSIP();
 				this.txtMIS.Visible = false;
@@ -321,7 +321,7 @@ namespace StockTaker
 		private void cmdSelect_Click(object sender, System.EventArgs e)
 		{
 			//PC/INV ADJ
-			if(StockListMgr.Instance.TransType == TransactionType.qtyAdjustment || StockListMgr.Instance.TransType == TransactionType.pcAdjustment)
+			if(StockListMgr.Instance.TransType == TransactionType.DepartmentIssue || StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				if(this.txtMIS.Text != "Enter MIS Dept. #" && this.txtMIS.Text != "")
 				{
@@ -343,7 +343,7 @@ namespace StockTaker
 			}
 
 			//INVENTORY RESTOCK REQUISITION
-			if(StockListMgr.Instance.TransType == TransactionType.inventoryRestockReq)
+			if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				if(txtSupplyingInventory.Text.Trim() == String.Empty || txtForInventory.Text.Trim() == String.Empty)
 				{
@@ -495,19 +495,19 @@ namespace StockTaker
 		private void HandleScanData(string scanData)
 		{
 			//PEX, PHYS - no fields to fill
-			if(StockListMgr.Instance.TransType == TransactionType.pex || StockListMgr.Instance.TransType == TransactionType.physical)
+			if(StockListMgr.Instance.TransType == TransactionType.ProcessCart || StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				AdditionalTransInfoForm ati = new AdditionalTransInfoForm(scanToggle);
 				this.Close();
 				ati.Show();
 
-				if(StockListMgr.Instance.TransType == TransactionType.pex)
+				if(StockListMgr.Instance.TransType == TransactionType.ProcessCart)
 				{
 					MessageBox.Show("There is no entry to fill with scan data for Process Exchange Cart.  Barcode data not saved.", "Scan Message");
 					return;
 				}
 
-				if(StockListMgr.Instance.TransType == TransactionType.physical)
+				if(StockListMgr.Instance.TransType == TransactionType.Physical)
 				{
 					MessageBox.Show("There is no entry to fill with scan data for Physical Inventory.  Barcode data not saved.", "Scan Message");
 					return;
@@ -515,14 +515,14 @@ namespace StockTaker
 
 			}
 			//PC/INV ADJ- put scan data in txtMIS control
-			else if(StockListMgr.Instance.TransType == TransactionType.qtyAdjustment || StockListMgr.Instance.TransType == TransactionType.pcAdjustment)
+			else if(StockListMgr.Instance.TransType == TransactionType.DepartmentIssue || StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				AdditionalTransInfoForm ati = new AdditionalTransInfoForm(scanData, scanToggle);
 				this.Close();
 				ati.Show();
 			}
 			//INVENTORY REQ- use toggle variable to determine which tb to put scan data into
-			else if(StockListMgr.Instance.TransType == TransactionType.inventoryRestockReq)
+			else if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				AdditionalTransInfoForm ati = new AdditionalTransInfoForm(scanData, scanToggle, this.txtSupplyingInventory.Text, this.txtForInventory.Text);
 				this.Close();
@@ -594,15 +594,15 @@ namespace StockTaker
 		private void decodeControl1_DecodeEvent(object sender, HHP.DataCollection.Decoding.DecodeBase.DecodeEventArgs e)
 		{
 			//PEX, PHYS - no fields to fill
-			if(StockListMgr.Instance.TransType == TransactionType.pex || StockListMgr.Instance.TransType == TransactionType.physical)
+			if(StockListMgr.Instance.TransType == TransactionType.ProcessCart || StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
-				if(StockListMgr.Instance.TransType == TransactionType.pex)
+				if(StockListMgr.Instance.TransType == TransactionType.ProcessCart)
 				{
 					MessageBox.Show("There is no entry to fill with scan data for Process Exchange Cart.  Barcode data not saved.", "Scan Message");
 					return;
 				}
 
-				if(StockListMgr.Instance.TransType == TransactionType.physical)
+				if(StockListMgr.Instance.TransType == TransactionType.Physical)
 				{
 					MessageBox.Show("There is no entry to fill with scan data for Physical Inventory.  Barcode data not saved.", "Scan Message");
 					return;
@@ -610,12 +610,12 @@ namespace StockTaker
 
 			}
 			//PC/INV ADJ- put scan data in txt control
-			else if(StockListMgr.Instance.TransType == TransactionType.qtyAdjustment || StockListMgr.Instance.TransType == TransactionType.pcAdjustment)
+			else if(StockListMgr.Instance.TransType == TransactionType.DepartmentIssue || StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				this.txtMIS.Text = e.DecodeResults.pchMessage;
 			}
 			//INVENTORY REQ- use toggle variable to determine which tb to put scan data into
-			else if(StockListMgr.Instance.TransType == TransactionType.inventoryRestockReq)
+			else if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				if (e.DecodeResults.pchMessage.ToString().Length > 0)
 				{

@@ -282,7 +282,7 @@ namespace StockTaker
 		{
 			// The window is found by its title, so this relies on Text still being the form's
 			// caption.
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.Window.SHFS.HIDESTARTICON);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
 		private void AuthForm_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

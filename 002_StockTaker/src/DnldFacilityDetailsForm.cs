@@ -6,7 +6,6 @@ using System.IO.IsolatedStorage;
 using System.Threading;
 using System.Reflection;
 using StockTaker.Common.UI;
-using StockTaker.Common.DAO;
 
 namespace StockTaker
 {

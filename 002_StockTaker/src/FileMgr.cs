@@ -182,27 +182,27 @@ namespace StockTaker
 						CreateBatchEntry( k_InitInvHeader, k_InitInvRec );
 						break;
 
-					case TransactionType.PhysicalInv:
+					case TransactionType.Physical:
 						CreateBatchEntry( k_PhysInvHeader, k_PhysInvRec );
 						break;
 
-					case TransactionType.ProviderExchange:
+					case TransactionType.ProcessCart:
 						CreateBatchEntry( k_ProExchangeHeader, k_ProExchangeRec );
 						break;
 
-					case TransactionType.DepIssue:
+					case TransactionType.DepartmentIssue:
 						CreateBatchEntry( k_DepIssueHeader, k_DepIssueRec );
 						break;
 
-					case TransactionType.DepReturn:
+					case TransactionType.DepartmentReturn:
 						CreateBatchEntry( k_DepReturnHeader, k_DepReturnRec );
 						break;
 
-					case TransactionType.InvRestock:
+					case TransactionType.InventoryRestockReq:
 						CreateBatchEntry( k_InvRestockHeader, k_InvRestockRec );
 						break;
 
-					case TransactionType.PtIssue:
+					case TransactionType.PatientIssue:
 						CreateBatchEntry( k_PtIssueHeader, k_PtIssueRec );
 						break;
 
@@ -230,28 +230,28 @@ namespace StockTaker
 						CreateIncompleteTractFile( TransactionType.Initialize );
 						break;
 
-					case TransactionType.PhysicalInv:
-						CreateIncompleteTractFile( TransactionType.PhysicalInv );
+					case TransactionType.Physical:
+						CreateIncompleteTractFile( TransactionType.Physical );
 						break;
 
-					case TransactionType.ProviderExchange:
-						CreateIncompleteTractFile( TransactionType.ProviderExchange );
+					case TransactionType.ProcessCart:
+						CreateIncompleteTractFile( TransactionType.ProcessCart );
 						break;
 
-					case TransactionType.DepIssue:
-						CreateIncompleteTractFile( TransactionType.DepIssue );
+					case TransactionType.DepartmentIssue:
+						CreateIncompleteTractFile( TransactionType.DepartmentIssue );
 						break;
 
-					case TransactionType.DepReturn:
-						CreateIncompleteTractFile( TransactionType.DepReturn );
+					case TransactionType.DepartmentReturn:
+						CreateIncompleteTractFile( TransactionType.DepartmentReturn );
 						break;
 
-					case TransactionType.InvRestock:
-						CreateIncompleteTractFile( TransactionType.InvRestock );
+					case TransactionType.InventoryRestockReq:
+						CreateIncompleteTractFile( TransactionType.InventoryRestockReq );
 						break;
 
-					case TransactionType.PtIssue:
-						CreateIncompleteTractFile( TransactionType.PtIssue );
+					case TransactionType.PatientIssue:
+						CreateIncompleteTractFile( TransactionType.PatientIssue );
 						break;
 
 				}
@@ -354,8 +354,8 @@ namespace StockTaker
 			try
 			{
 				// Use the current execution path with a relative folder to store the NPR XML data.
-				NprFilePath = Path.GetDirectoryName(
-					Assembly.GetExecutingAssembly( ).GetName( ).CodeBase );
+				NprFilePath = Path.GetDirectoryName(new Uri(
+					Assembly.GetExecutingAssembly( ).GetName( ).CodeBase ).LocalPath);
             
 				NprFilePath = Path.Combine( NprFilePath, FileMgr.NPR_FOLDER_NAME );
 				NprFilePath = Path.Combine( NprFilePath, FileMgr.k_NprFileName );
@@ -391,8 +391,8 @@ namespace StockTaker
 			FileStream fs = null;
 			XmlTextReader xtr = null;
 
-			NprFilePath = Path.GetDirectoryName(
-				Assembly.GetExecutingAssembly( ).GetName( ).CodeBase );
+			NprFilePath = Path.GetDirectoryName(new Uri(
+				Assembly.GetExecutingAssembly( ).GetName( ).CodeBase ).LocalPath);
             
 			NprFilePath = Path.Combine( NprFilePath, FileMgr.NPR_FOLDER_NAME );
 			NprFilePath = Path.Combine( NprFilePath, FileMgr.k_NprFileName );
@@ -622,7 +622,7 @@ namespace StockTaker
 		{
 			bool success = true;
 
-			if ( StockListMgr.Instance.TransType == TransactionType.ProviderExchange)
+			if ( StockListMgr.Instance.TransType == TransactionType.ProcessCart)
 			{
 				// Create Detail Header record
 				try
@@ -673,7 +673,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.PhysicalInv)
+			else if ( StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				// Create Detail Header record
 				try
@@ -724,7 +724,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.DepIssue)
+			else if ( StockListMgr.Instance.TransType == TransactionType.DepartmentIssue)
 			{
 				// Create Detail Header record
 				try
@@ -782,7 +782,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.DepReturn)
+			else if ( StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				// Create Detail Header record
 				try
@@ -841,7 +841,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.InvRestock)
+			else if ( StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				// Create Detail Header record
 				try
@@ -900,7 +900,7 @@ namespace StockTaker
 			}
 
 			// Create Header record
-			else if ( StockListMgr.Instance.TransType == TransactionType.PtIssue)
+			else if ( StockListMgr.Instance.TransType == TransactionType.PatientIssue)
 			{
 				try
 				{
@@ -940,7 +940,7 @@ namespace StockTaker
 		{
 			bool success = true;
 
-			if ( StockListMgr.Instance.TransType == TransactionType.ProviderExchange)
+			if ( StockListMgr.Instance.TransType == TransactionType.ProcessCart)
 			{
 				// Create Detail record
 				try
@@ -996,7 +996,7 @@ namespace StockTaker
 			}
 
 			// Create initialize Detail record
-			else if ( StockListMgr.Instance.TransType == TransactionType.PhysicalInv)
+			else if ( StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				try
 				{
@@ -1051,7 +1051,7 @@ namespace StockTaker
 	
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.DepIssue)
+			else if ( StockListMgr.Instance.TransType == TransactionType.DepartmentIssue)
 			{
 				// Create Detail record
 				try
@@ -1106,7 +1106,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.DepReturn)
+			else if ( StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
 			{
 				// Create Detail record
 				try
@@ -1161,7 +1161,7 @@ namespace StockTaker
 				}
 			}
 
-			else if ( StockListMgr.Instance.TransType == TransactionType.InvRestock)
+			else if ( StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				// Create Detail record
 				try
@@ -1218,7 +1218,7 @@ namespace StockTaker
 			}
 
 			// Create Detail record
-			else if ( StockListMgr.Instance.TransType == TransactionType.PtIssue)
+			else if ( StockListMgr.Instance.TransType == TransactionType.PatientIssue)
 			{
 				try
 				{

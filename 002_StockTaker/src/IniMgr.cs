@@ -285,7 +285,7 @@ namespace StockTaker
                 }
             }
 
-            string szIniFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string szIniFile = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             szIniFile = System.IO.Path.Combine(szIniFile, StockTakerIni.INI_FILE_NAME);
             if (!File.Exists(szIniFile))
             {
@@ -339,7 +339,7 @@ namespace StockTaker
             string szIniFile = string.Empty;
             try
             {
-                szIniDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                szIniDir = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 
                 szIniFile = System.IO.Path.Combine(szIniDir, StockTakerIni.INI_FILE_NAME);
                 if (File.Exists(szIniFile))
@@ -403,30 +403,30 @@ namespace StockTaker
             ComponentType type;
             switch (setting)
             {
-                case SettingType.INVFILEPATH:
+                case SettingType.StockTakeBackUp:
                     if (szValue.Length == 0)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrNoBackUpPath"));
                     break;
-                case SettingType.WORKFILEPATH:
+                case SettingType.TransactionPath:
                     if (szValue.Length == 0)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrNoTranactionPath"));
                     break;
-                case SettingType.PRODUCTLICENCE:
+                case SettingType.LicenceKey:
                     array = StockTakerIni.ValidateLicence(szValue);
                     if (array == null || array.Length == 0)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrInvalidLicence"));
                     break;
-                case SettingType.FACILITYMNE:
+                case SettingType.FacilityId:
                     if (szValue.Length == 0)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrNoHfMnemonic"));
                     break;
-                case SettingType.WEBSERVICEURL:
+                case SettingType.WebServiceUrl:
                     if (szValue.Length == 0)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrNoWsUrl"));
                     if (exp.IsMatch(szValue) == false)
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrUrlPoorForm"));
                     break;
-                case SettingType.KIOSKSTATUS:
+                case SettingType.KioskMode:
                     try
                     {
                         if (szValue.Length == 0)
@@ -438,7 +438,7 @@ namespace StockTaker
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrKioskSettingErr"));
                     }
                     break;
-                case SettingType.INIT_PASSWORD:
+                case SettingType.AdminPw:
                     try
                     {
                         if (szValue.Length == 0)
@@ -454,7 +454,7 @@ namespace StockTaker
                         throw new System.Exception(ResMgr.Instance.GetString("IniMgrPwordErr"));
                     }
                     break;
-                case SettingType.STARTUPOPTION:
+                case SettingType.DefaultStart:
                     ErrorHandler.Instance.ErrorMessage = string.Empty;
                     if (szValue.Length == 0)
                     {
@@ -492,13 +492,13 @@ namespace StockTaker
                         }
                     }
                     break;
-                case SettingType.FACILITYDSC:
-                case SettingType.HH_PREFIX:
-                case SettingType.CACHEMODE:
-                case SettingType.ZEROFEATURE:
-                case SettingType.SINGLESCAN:
-                case SettingType.ALLOWSTOCKLISTRESET:
-                case SettingType.QTYWARNING:
+                case SettingType.FacilityDesc:
+                case SettingType.HHTFilePrefix:
+                case SettingType.CacheMode:
+                case SettingType.ZeroFeature:
+                case SettingType.SingleScan:
+                case SettingType.AllowStockListReset:
+                case SettingType.QtyWarning:
                     break;
                 default:
                     throw new System.Exception(ResMgr.Instance.GetString("IniMgrIniIncorrectFormat"));
@@ -527,7 +527,7 @@ namespace StockTaker
             ComponentType coms;
             switch (setting)
             {                
-                case SettingType.INVFILEPATH:
+                case SettingType.StockTakeBackUp:
                     m_szInvFilePath = szValue;
                     validValue = szValue;
                     if (fLoad && !Directory.Exists(m_szInvFilePath))// create dir if does not exist
@@ -542,7 +542,7 @@ namespace StockTaker
                         }
                     }
                     break;
-                case SettingType.WORKFILEPATH:
+                case SettingType.TransactionPath:
                     // assumes that file path has passed validation
                     m_szIncompleteTractFilePath = szValue;
                     validValue = szValue;
@@ -558,23 +558,23 @@ namespace StockTaker
                         }
                     }
                     break;
-                case SettingType.PRODUCTLICENCE:
+                case SettingType.LicenceKey:
                     m_Components.Clear();
                     m_szLicence = szValue;
                     validValue = szValue;
 
                     // parse licence characters and set options
                     if (m_szLicence[3] == '1')
-                        m_Components.Add(ComponentType.STOCKTAKER_RECEIVE);
+                        m_Components.Add(ComponentType.STOCKTAKER);
                     if (m_szLicence[4] == '1')
-                        m_Components.Add(ComponentType.STOCKTAKER_AUDIT);
+                        m_Components.Add(ComponentType.STOCKRECEIVER);
                     m_fScannerPresent = false;
                     break;
-                case SettingType.FACILITYMNE:
+                case SettingType.FacilityId:
                     m_szFacilityMnemonic = szValue.Trim().ToUpper();
                     validValue = szValue.Trim().ToUpper();
                     break;
-                case SettingType.FACILITYDSC:
+                case SettingType.FacilityDesc:
                     if (szValue.Length == 0)
                     {
                         m_szFacilityDescription = "Facility Description Unavailable";
@@ -587,7 +587,7 @@ namespace StockTaker
                         validValue = szValue.Trim();
                     }
                     break;
-                case SettingType.HH_PREFIX:
+                case SettingType.HHTFilePrefix:
                     if (szValue.Length == 0)
                     {
                         m_szHHTFilePrefix = "";
@@ -599,15 +599,15 @@ namespace StockTaker
                         validValue = szValue.Trim();
                     }
                     break;
-                case SettingType.QTYWARNING:
+                case SettingType.QtyWarning:
                      m_QtyWarningNumber = szValue;
                      validValue = szValue;
                     break;
-                case SettingType.WEBSERVICEURL:
+                case SettingType.WebServiceUrl:
                      StockListMgr.Instance.Proxy.Url = szValue;
                     validValue = szValue.Trim();
                     break;
-                case SettingType.KIOSKSTATUS:
+                case SettingType.KioskMode:
                     if (szValue.Length == 0)
                     {
                         m_fKioskMode = true;
@@ -620,7 +620,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;               
-                case SettingType.CACHEMODE:
+                case SettingType.CacheMode:
                     if (szValue.Length == 0)
                     {
                          m_fCacheMode = true;
@@ -632,7 +632,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;
-                case SettingType.ZEROFEATURE:
+                case SettingType.ZeroFeature:
                     if (szValue.Length == 0)
                     {                      
                         m_fZeroFeature = true;
@@ -644,7 +644,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;
-                case SettingType.SINGLESCAN:
+                case SettingType.SingleScan:
                     if (szValue.Length == 0)
                     {
                         m_fSingleScan = true;
@@ -656,7 +656,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;
-                case SettingType.ALLOWSTOCKLISTRESET:
+                case SettingType.AllowStockListReset:
                     if (szValue.Length == 0)
                     {
                         m_allowStockListReset = true;
@@ -668,7 +668,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;
-                case SettingType.INIT_PASSWORD:
+                case SettingType.AdminPw:
                     if (szValue.Length == 0)
                     {
                         m_szAdminPw = StockTakerIni.DEFAULT_ADMIN_PW; // default
@@ -680,7 +680,7 @@ namespace StockTaker
                         validValue = szValue;
                     }
                     break;
-                case SettingType.STARTUPOPTION:
+                case SettingType.DefaultStart:
                     coms = (ComponentType)typeof(ComponentType).GetField(szValue.Trim().ToUpper(), System.Reflection.BindingFlags.Static |
                                                                                                      System.Reflection.BindingFlags.Public |
                                                                                                      System.Reflection.BindingFlags.GetField).GetValue(null);

@@ -175,12 +175,12 @@ namespace StockTaker
 
 			switch (IniMgr.Instance.DefaultComponent)
 			{
-				case ComponentType.Receiver:
-					IniMgr.Instance.StartComponent = ComponentType.Receiver;
+				case ComponentType.STOCKRECEIVER:
+					IniMgr.Instance.StartComponent = ComponentType.STOCKRECEIVER;
 					Application.Run(new ReceiverMain());
 					break;
-				case ComponentType.StockTake:
-					IniMgr.Instance.StartComponent = ComponentType.StockTake;
+				case ComponentType.STOCKTAKER:
+					IniMgr.Instance.StartComponent = ComponentType.STOCKTAKER;
 					Application.Run(new MainForm());
 					break;
 				default:
@@ -594,7 +594,7 @@ namespace StockTaker
             string parameters = String.Empty;
             string path = String.Empty;
 
-            this.mnuItmStockReceiver.Enabled = IniMgr.Instance.Components.Contains(ComponentType.Receiver); 
+            this.mnuItmStockReceiver.Enabled = IniMgr.Instance.Components.Contains(ComponentType.STOCKRECEIVER); 
 						
             shortCutpath = System.IO.Path.Combine("\\Windows\\StartUp\\", "StockTaker.lnk");
             
@@ -604,7 +604,7 @@ namespace StockTaker
              */
             
             //KioskMode assumes that the StockTake DLL is loaded properly from the working directory of the executable. 
-            path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             parameters = System.IO.Path.Combine(path, "StockTaker.exe");
             parameters = parameters.Insert(0, "\"");
             parameters = parameters.Insert(parameters.Length, "\"");
@@ -821,7 +821,7 @@ namespace StockTaker
                     switch (this.cboTransaction.SelectedIndex)
                     {
                         case 0:  //Process Exchange Cart
-                            StockListMgr.Instance.TransType = TransactionType.PrExCart;  
+                            StockListMgr.Instance.TransType = TransactionType.ProcessCart;  
                             break;
 
                         case 1: //Physical Inventory
@@ -829,23 +829,23 @@ namespace StockTaker
                             break;
 
                         case 2:  //Department Issue
-                            StockListMgr.Instance.TransType = TransactionType.DeptIssue;
+                            StockListMgr.Instance.TransType = TransactionType.DepartmentIssue;
                             break;
 
                         case 3:  //Department Return
-                            StockListMgr.Instance.TransType = TransactionType.DeptRtrn;
+                            StockListMgr.Instance.TransType = TransactionType.DepartmentReturn;
                             break;
 
                         case 4:  //Inventory Restock Requisition
-                            StockListMgr.Instance.TransType = TransactionType.ResRqst;
+                            StockListMgr.Instance.TransType = TransactionType.InventoryRestockReq;
                             break;
 
                         case 5:  //Patient Issue
-                            StockListMgr.Instance.TransType = TransactionType.PatIssue;
+                            StockListMgr.Instance.TransType = TransactionType.PatientIssue;
                             break;
 
                         default:
-                            StockListMgr.Instance.TransType = TransactionType.PrExCart;
+                            StockListMgr.Instance.TransType = TransactionType.ProcessCart;
                             MessageBox.Show("There was an error selecting transaction type, so it was set to default (Process Exchange)", "TransType Error");
                             break;
                     }
@@ -925,7 +925,7 @@ namespace StockTaker
                     switch (this.cboTransaction.SelectedIndex)
                     {
                         case 0:  //Process Exchange Cart
-                            StockListMgr.Instance.TransType = TransactionType.PrExCart;
+                            StockListMgr.Instance.TransType = TransactionType.ProcessCart;
                             break;
 
                         case 1: //Physical Inventory
@@ -933,23 +933,23 @@ namespace StockTaker
                             break;
 
                         case 2:  //Department Issue
-                            StockListMgr.Instance.TransType = TransactionType.DeptIssue;
+                            StockListMgr.Instance.TransType = TransactionType.DepartmentIssue;
                             break;
 
                         case 3:  //Department Return
-                            StockListMgr.Instance.TransType = TransactionType.DeptRtrn;
+                            StockListMgr.Instance.TransType = TransactionType.DepartmentReturn;
                             break;
 
                         case 4:  //Inventory Restock Requisition
-                            StockListMgr.Instance.TransType = TransactionType.ResRqst;
+                            StockListMgr.Instance.TransType = TransactionType.InventoryRestockReq;
                             break;
 
                         case 5:  //Patient Issue
-                            StockListMgr.Instance.TransType = TransactionType.PatIssue;
+                            StockListMgr.Instance.TransType = TransactionType.PatientIssue;
                             break;
 
                         default:
-                            StockListMgr.Instance.TransType = TransactionType.PrExCart;
+                            StockListMgr.Instance.TransType = TransactionType.ProcessCart;
                             MessageBox.Show("There was an error selecting transaction type, so it was set to default (Process Exchange)", "TransType Error");
                             break;
                     }
@@ -1066,7 +1066,7 @@ namespace StockTaker
 					switch (this.cboTransaction.SelectedIndex)
 					{
 						case 0:  //Process Exchange Cart
-							StockListMgr.Instance.TransType = TransactionType.PrExCart;
+							StockListMgr.Instance.TransType = TransactionType.ProcessCart;
 							break;
 
 						case 1: //Physical Inventory
@@ -1074,23 +1074,23 @@ namespace StockTaker
 							break;
 
 						case 2:  //Department Issue
-							StockListMgr.Instance.TransType = TransactionType.DeptIssue;
+							StockListMgr.Instance.TransType = TransactionType.DepartmentIssue;
 							break;
 
 						case 3:  //Department Return
-							StockListMgr.Instance.TransType = TransactionType.DeptRtrn;
+							StockListMgr.Instance.TransType = TransactionType.DepartmentReturn;
 							break;
 
 						case 4:  //Inventory Restock Requisition
-							StockListMgr.Instance.TransType = TransactionType.ResRqst;
+							StockListMgr.Instance.TransType = TransactionType.InventoryRestockReq;
 							break;
 
 						case 5:  //Patient Issue
-							StockListMgr.Instance.TransType = TransactionType.PatIssue;
+							StockListMgr.Instance.TransType = TransactionType.PatientIssue;
 							break;
 
 						default:
-							StockListMgr.Instance.TransType = TransactionType.PrExCart;
+							StockListMgr.Instance.TransType = TransactionType.ProcessCart;
 							MessageBox.Show("There was an error selecting transaction type, so it was set to default (Process Exchange)", "TransType Error");
 							break;
 					}
@@ -1242,7 +1242,7 @@ namespace StockTaker
         private void mnuItmSrStart_Click(object sender, EventArgs e)
         {
             
-            if (IniMgr.Instance.StartComponent == ComponentType.StockTake)   // start SR
+            if (IniMgr.Instance.StartComponent == ComponentType.STOCKTAKER)   // start SR
             {
                 ReceiverMain objReceiver = new ReceiverMain();
                 objReceiver.Show();   

@@ -389,7 +389,7 @@ namespace StockTaker
 		void PatientAdditionalInfoForm_Activated(object sender, EventArgs e)
 		{			
 			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 
-				MainForm.SHFS_HIDESTARTICON);
+				MainForm.HIDE_START);
 		}
 
 		private void DisplayErrorMessage(Exception e, string caption)

@@ -5,7 +5,6 @@ using System.Data;
 
 using StockTaker.Device;
 using StockTaker.Common.UI;
-using StockTaker.Enums;
 
 namespace StockTaker
 {
@@ -346,22 +345,22 @@ namespace StockTaker
 			lblQReturned.Visible = false;
 			lblQRequested.Visible = false;
 
-			if (m_TransactionType==(int)TransactionType.Issue)
+			if (m_TransactionType==(int)TransactionType.DepartmentIssue)
 			{
 				lblTitle.Text = "Quantity issued:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 				lblQIssued.Visible = true;
 			}
-			else if (m_TransactionType==(int)TransactionType.Return)
+			else if (m_TransactionType==(int)TransactionType.DepartmentReturn)
 			{
 				lblTitle.Text = "Quantity returned:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 				lblQReturned.Visible = true;
 			}
-			else if (m_TransactionType==(int)TransactionType.Request)
+			else if (m_TransactionType==(int)TransactionType.InventoryRestockReq)
 			{
 				lblTitle.Text = "Quantity requested:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 				lblQRequested.Visible = true;
 			}
-			else if (m_TransactionType==(int)TransactionType.Receipt)
+			else if (m_TransactionType==(int)TransactionType.PatientIssue)
 			{
 				lblTitle.Text = "Quantity issued:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 				lblQIssued.Visible = true;
@@ -526,7 +525,7 @@ namespace StockTaker
 			if (iIndex>-1)
 			{
 				ChangeIndex(iIndex);
-				if (LaserScan && IniMgr.Instance.SingleScan && StockListMgr.Instance.TransType == TransactionType.Receipt)
+				if (LaserScan && IniMgr.Instance.SingleScan && StockListMgr.Instance.TransType == TransactionType.PatientIssue)
 				{
 					if (txtQuantity.Text.Length>0)
 					{
@@ -689,19 +688,19 @@ namespace StockTaker
 
 			switch (m_TransactionType)
 			{
-				case (int)TransactionType.Issue:
+				case (int)TransactionType.DepartmentIssue:
 					lblTitle.Text = "Quantity Issued:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 					lblQIssued.Visible = true;
 					break;
-				case (int)TransactionType.Return:
+				case (int)TransactionType.DepartmentReturn:
 					lblTitle.Text = "Quantity Returned:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 					lblQReturned.Visible = true;
 					break;
-				case (int)TransactionType.Request:
+				case (int)TransactionType.InventoryRestockReq:
 					lblTitle.Text = "Quantity Requested:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 					lblQRequested.Visible = true;
 					break;
-				case (int)TransactionType.Receipt:
+				case (int)TransactionType.PatientIssue:
 					lblTitle.Text = "Quantity issued:\n " + StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems[m_ItemIndex].Description;
 					lblQIssued.Visible = true;
 					break;

@@ -8,12 +8,10 @@ namespace StockTaker
     using System.Windows.Forms;
     using System.Reflection;
     using StockTaker.Common;
-    using StockTaker.PharmFormCtrl;
     using System.Runtime.InteropServices;
     using StockTaker.Common.UI;
-    using StockTaker.Common.BusinessModules;
 
-    public class ReceiverMain : StockTaker.PharmFormCtrl.HKeyForm
+    public class ReceiverMain : StockTaker.HKeyForm
     {
         public const int HIDE_START = 0x20;
         private const int k_TimerInterval = 500;
@@ -249,7 +247,7 @@ namespace StockTaker
                 this.lblLocation.Text = IniMgr.Instance.FacilityDescription;
 
                 // Get npr folder path
-                currentExeDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                currentExeDir = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 nprDir = System.IO.Path.Combine(currentExeDir, "NPR_Data");
 
                 // Create npr folder if does not exist
@@ -288,7 +286,7 @@ namespace StockTaker
 
             try
             {
-                if (IniMgr.Instance.Components.Contains(ComponentType.Receiving))
+                if (IniMgr.Instance.Components.Contains(ComponentType.STOCKTAKER))
                 {
                     this.mnuStockTake.Enabled = true;
                 }
@@ -298,9 +296,9 @@ namespace StockTaker
                 }
 
                 // Form the key and app path
-                startupDir = System.IO.Path.Combine(@"\Windows\StartUp\", AppConfig.ApplicationName + ".lnk");
-                currentExeDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                appDir = System.IO.Path.Combine(currentExeDir, AppConfig.ApplicationName + ".exe");
+                startupDir = System.IO.Path.Combine(@"\Windows\StartUp\", IniMgr.LINK_NAME);
+                currentExeDir = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+                appDir = System.IO.Path.Combine(currentExeDir, IniMgr.EXECUTABLE_NAME);
 
                 // Insert quotes
                 appDir = appDir.Insert(0, "\"");
@@ -351,7 +349,7 @@ namespace StockTaker
 
         private void mnuItemStStart_Click(object sender, System.EventArgs e)
         {
-            if (IniMgr.Instance.StartComponent == ComponentType.Sidekick)
+            if (IniMgr.Instance.StartComponent == ComponentType.STOCKRECEIVER)
             {
                 MainForm mainForm = new MainForm();
                 mainForm.Show();

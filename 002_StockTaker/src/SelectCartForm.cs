@@ -258,10 +258,10 @@ namespace StockTaker
         {
             if (!StockListMgr.Instance.Inventories.InventoriesToBeRecorded())
             {                
-                if ( StockListMgr.Instance.TransType == TransactionType.Goodsin 
-                  || StockListMgr.Instance.TransType == TransactionType.Goodsout
-                  || StockListMgr.Instance.TransType == TransactionType.InwardTransfer
-                  || StockListMgr.Instance.TransType == TransactionType.Patient)
+                if ( StockListMgr.Instance.TransType == TransactionType.DepartmentReturn 
+                  || StockListMgr.Instance.TransType == TransactionType.DepartmentIssue
+                  || StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq
+                  || StockListMgr.Instance.TransType == TransactionType.PatientIssue)
                 {
                     DialogResult result = 0;
 
@@ -279,15 +279,15 @@ namespace StockTaker
                 }
             }
 
-            if (StockListMgr.Instance.TransType == TransactionType.Goodsin 
-             || StockListMgr.Instance.TransType == TransactionType.Goodsout
-             || StockListMgr.Instance.TransType == TransactionType.InwardTransfer)
+            if (StockListMgr.Instance.TransType == TransactionType.DepartmentReturn 
+             || StockListMgr.Instance.TransType == TransactionType.DepartmentIssue
+             || StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
             {
                 AdditionalTransInfoForm frmAdditionalTransInfo = new AdditionalTransInfoForm(0);
 				this.Close();
 				frmAdditionalTransInfo.Show();
             }
-            else if (StockListMgr.Instance.TransType == TransactionType.Patient)
+            else if (StockListMgr.Instance.TransType == TransactionType.PatientIssue)
             {
                 PatientAdditionalInfoForm frmPatientAdditionalInfoForm = new PatientAdditionalInfoForm();
                 this.Close();

@@ -167,7 +167,7 @@ namespace StockTaker
 
 		private void SelectDayForm_Activated(object sender, System.EventArgs e)
 		{
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.SHFS_HIDESTARTICON);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
 

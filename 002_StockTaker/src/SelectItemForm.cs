@@ -284,8 +284,8 @@ namespace StockTaker
 
 			txtGoto.MaxLength = (int)Inventory.StockNumberSize;
 
-			if(m_TransactionType== (int)TransactionType.Receiving ||
-				m_TransactionType== (int)TransactionType.Inventory)
+			if(m_TransactionType== (int)TransactionType.ProcessCart ||
+				m_TransactionType== (int)TransactionType.Physical)
 			{
 				cmdNew.Visible = false;
 				cmdCancel.Visible = false;
@@ -612,7 +612,7 @@ namespace StockTaker
 			DialogResult cancelResult = (DialogResult)(DialogResult.Yes);
 			bool valuesExist = false;
 			
-			if(StockListMgr.Instance.TransType == TransactionType.Inventory)
+			if(StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				foreach(StockItem currentItem in  StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems)
 				{
@@ -628,7 +628,7 @@ namespace StockTaker
 					this.Dispose();
 				}
 			}
-			else if(StockListMgr.Instance.TransType == TransactionType.Receiving)
+			else if(StockListMgr.Instance.TransType == TransactionType.ProcessCart)
 			{
 				this.Close();
 				this.Dispose();
@@ -648,7 +648,7 @@ namespace StockTaker
 					if(valuesExist)
 					{
 						this.Close();
-						if(StockListMgr.Instance.TransType == TransactionType.PatientSupplyUsage)
+						if(StockListMgr.Instance.TransType == TransactionType.PatientIssue)
 						{
 							PatientAdditionalInfoForm f = new PatientAdditionalInfoForm();
 							f.Show();

@@ -64,8 +64,8 @@ namespace StockTaker
 
             try
             {
-                settings.Add(SettingType.FacilityMnemonic.ToString(), (string)this.cboFacilities.SelectedValue);
-                settings.Add(SettingType.FacilityName.ToString(), this.cboFacilities.Text);
+                settings.Add(SettingType.FacilityId.ToString(), (string)this.cboFacilities.SelectedValue);
+                settings.Add(SettingType.FacilityDesc.ToString(), this.cboFacilities.Text);
                 IniMgr.Instance.SaveSettings(settings, true);
                 this.Close();
             }

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
-using StLibrary;
 using StockTaker.Common;
 using StockTaker.Device;
 using StockTaker.Common.UI;
@@ -437,7 +436,7 @@ namespace StockTaker
             else
             {
                 // shouldn't ever get to this condition...
-                cboDefaultStart.Items.Add(ComponentType.Unspecified);
+                cboDefaultStart.Items.Add(ComponentType.NONE);
                 cboDefaultStart.SelectedIndex = 0;
             }
             MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), 204, 295, 36, 24);
@@ -468,7 +467,7 @@ namespace StockTaker
                 // licence key change
                 if (String.Compare(IniMgr.Instance.LicenceKey, txtLicence.Text, true) != 0)
                 {
-                    IniMgr.Instance.ValidateSetting(SettingType.Licence.ToString(), txtLicence.Text.Trim().ToUpper());
+                    IniMgr.Instance.ValidateSetting(SettingType.LicenceKey.ToString(), txtLicence.Text.Trim().ToUpper());
                     if (m_fIniErr == false)
                     {
                         dlgRes = MessageBox.Show(ResMgr.Instance.GetString("SetFrmLicenceChanged"),
@@ -479,7 +478,7 @@ namespace StockTaker
                         }
                         fNeedRestart = true;
                     }
-                    iniElements.Add(SettingType.Licence.ToString(), txtLicence.Text.Trim().ToUpper());
+                    iniElements.Add(SettingType.LicenceKey.ToString(), txtLicence.Text.Trim().ToUpper());
                 }
 
                 // we have a new password as long as its not max length and not all asterscks
@@ -487,16 +486,16 @@ namespace StockTaker
                     && txtPassword.Text.Length > 0
                     && String.Compare(IniMgr.Instance.AdminPassword, txtPassword.Text, false) != 0)
                 {
-                    IniMgr.Instance.ValidateSetting(SettingType.Password.ToString(), txtPassword.Text.Trim());
-                    iniElements.Add(SettingType.Password.ToString(), txtPassword.Text.Trim());
+                    IniMgr.Instance.ValidateSetting(SettingType.AdminPw.ToString(), txtPassword.Text.Trim());
+                    iniElements.Add(SettingType.AdminPw.ToString(), txtPassword.Text.Trim());
                 }
 
                 // facility id changed, so replace description with default value
                 if (txtHfId.Text.Trim().Length > 0 && String.Compare(IniMgr.Instance.FacilityMnemonic, txtHfId.Text.Trim(), true) != 0)
                 {
-                    IniMgr.Instance.ValidateSetting(SettingType.FacilityMenmonic.ToString(), txtHfId.Text.Trim());
-                    iniElements.Add(SettingType.FacilityMenmonic.ToString(), txtHfId.Text.Trim());
-                    iniElements.Add(SettingType.FacilityDescription.ToString(), "Facility Description Unavailable");
+                    IniMgr.Instance.ValidateSetting(SettingType.FacilityId.ToString(), txtHfId.Text.Trim());
+                    iniElements.Add(SettingType.FacilityId.ToString(), txtHfId.Text.Trim());
+                    iniElements.Add(SettingType.FacilityDesc.ToString(), "Facility Description Unavailable");
                 }
                 else if (txtHfId.Text.Trim().Length == 0)
                 {
@@ -505,16 +504,16 @@ namespace StockTaker
                 }
 
                 // if hhtfile prefix changed replace it
-                iniElements.Add(SettingType.HHTFileName.ToString(), txtFilePrefix.Text.Trim());
+                iniElements.Add(SettingType.HHTFilePrefix.ToString(), txtFilePrefix.Text.Trim());
 
                 // default component changed
                 if ((ComponentType)cboDefaultStart.SelectedItem != IniMgr.Instance.DefaultComponent)
                 {
-                    if ((ComponentType)cboDefaultStart.SelectedItem != ComponentType.Unspecified)
+                    if ((ComponentType)cboDefaultStart.SelectedItem != ComponentType.NONE)
                     {
-                        IniMgr.Instance.ValidateSetting(SettingType.DefaultComp.ToString(), cboDefaultStart.SelectedItem.ToString());
+                        IniMgr.Instance.ValidateSetting(SettingType.DefaultStart.ToString(), cboDefaultStart.SelectedItem.ToString());
                     }
-                    iniElements.Add(SettingType.DefaultComp.ToString(), cboDefaultStart.SelectedItem.ToString());
+                    iniElements.Add(SettingType.DefaultStart.ToString(), cboDefaultStart.SelectedItem.ToString());
                 }
 
                 // cache mode changed

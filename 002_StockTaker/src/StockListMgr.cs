@@ -242,7 +242,7 @@ namespace StockTaker
 			m_WebClientAsyncResult = null;
 			m_HfIdDescPairs = new ArrayList();
 			m_Proxy = new HhWebServices();
-			m_TransType = TransactionType.INVENTORY_COUNT;
+			m_TransType = TransactionType.ProcessCart;
 			m_MutexThreadControl = new Mutex(false);
 			m_TransArray = new ArrayList();
 			m_CurrentSrUser = null;

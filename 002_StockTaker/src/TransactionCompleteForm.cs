@@ -155,9 +155,9 @@ namespace StockTaker
 			// Styles are applied after InitializeComponent because the buttons must exist first.
 			cmdCancel.UpdateButtonStyle();
 			cmdSelect.UpdateButtonStyle();
-			if(StockListMgr.Instance.TransType == TransactionType.stAdmin || 
-				StockListMgr.Instance.TransType == TransactionType.stReceivingTransIn ||
-				StockListMgr.Instance.TransType == TransactionType.stReceiverOutbound)
+			if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq || 
+				StockListMgr.Instance.TransType == TransactionType.DepartmentReturn ||
+				StockListMgr.Instance.TransType == TransactionType.DepartmentIssue)
 			{
 				// For these types cmdCancel_Click steps back to an earlier form instead of only
 				// leaving, so the label says Back.
@@ -298,8 +298,8 @@ namespace StockTaker
 		private void cmdCancel_Click(object sender, System.EventArgs e)
 		{
 			//if this is the clearance or inventory transaction, we are going back to select new cart
-			if (StockListMgr.Instance.TransType == TransactionType.stClearance ||
-				StockListMgr.Instance.TransType == TransactionType.stInventory)
+			if (StockListMgr.Instance.TransType == TransactionType.ProcessCart ||
+				StockListMgr.Instance.TransType == TransactionType.Physical)
 			{
 				SelectCartForm frmCart = new SelectCartForm();
 				frmCart.Show();
@@ -311,9 +311,9 @@ namespace StockTaker
 			//if there are no inventorie to be recorded go straight back to Select Cart Form
 			if (StockListMgr.Instance.Inventories.InventoriesToBeRecorded() == false)
 			{
-				if(StockListMgr.Instance.TransType == TransactionType.stReceivingTransIn ||
-					StockListMgr.Instance.TransType == TransactionType.stReceiverOutbound ||
-					StockListMgr.Instance.TransType == TransactionType.stAdmin)
+				if(StockListMgr.Instance.TransType == TransactionType.DepartmentReturn ||
+					StockListMgr.Instance.TransType == TransactionType.DepartmentIssue ||
+					StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 				{
 					// With nothing recorded in a receiving or admin session, the user goes
 					// straight to cart selection and skips the additional-info step.
@@ -324,16 +324,16 @@ namespace StockTaker
 				}
 			}
 
-			if (StockListMgr.Instance.TransType == TransactionType.stReceivingTransIn||
-				StockListMgr.Instance.TransType == TransactionType.stReceiverOutbound|| 
-				StockListMgr.Instance.TransType == TransactionType.stAdmin)
+			if (StockListMgr.Instance.TransType == TransactionType.DepartmentReturn||
+				StockListMgr.Instance.TransType == TransactionType.DepartmentIssue|| 
+				StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
 				AdditionalTransInfoForm frmForm = new AdditionalTransInfoForm(0);
 				frmForm.Show();
 				this.Close();
 			}
 			//go back to the Stock estimation form
-			if (StockListMgr.Instance.TransType == TransactionType.stInventoryEstimation)
+			if (StockListMgr.Instance.TransType == TransactionType.PatientIssue)
 			{
 				PatientAdditionalInfoForm frmPatientInfo = new PatientAdditionalInfoForm();
 				frmPatientInfo.Show();

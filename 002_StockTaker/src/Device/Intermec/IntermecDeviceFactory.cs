@@ -11,7 +11,7 @@ namespace StockTaker.Device.Intermec
 	{
 		public override KeyboardController GetKeyboardController()
 		{
-			File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\Intermec.Keyboard.dll");
+			File.Exists(System.IO.Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + @"\Intermec.Keyboard.dll");
 			// Callers must handle null here, as AuthForm does before locking the ALT key.
 			return null;
 		}
