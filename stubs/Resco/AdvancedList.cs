@@ -32,8 +32,8 @@ namespace Resco.Controls.AdvancedList
 	}
 
 	/// <summary>
-	/// A text box inside a row template. A width of -1 runs to the next cell on its right, or to
-	/// the row's edge.
+	/// A text box inside a row template. A width of -1 runs to the next cell on the same line, or
+	/// to the row's edge.
 	/// </summary>
 	public class TextCell
 	{
@@ -407,8 +407,7 @@ namespace Resco.Controls.AdvancedList
 						foreach (TextCell other in template.CellTemplates)
 						{
 							int otherX = rect.X + other.Location.X;
-							if (otherX > x && otherX < right && other.Location.Y < cell.Location.Y + cell.Size.Height
-								&& cell.Location.Y < other.Location.Y + other.Size.Height)
+							if (otherX > x && otherX < right && other.Location.Y == cell.Location.Y)
 							{
 								right = otherX;
 							}
