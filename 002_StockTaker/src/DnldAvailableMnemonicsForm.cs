@@ -307,7 +307,7 @@ namespace StockTaker
 
 		private void DnldAvailableMnemonicsForm_Activated(object sender, EventArgs e)
 		{
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.SHFS_HIDESTARTICON);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
 		

@@ -223,7 +223,7 @@ namespace StockTaker
 
 		private void DownloadUsersForm_Activated(object sender, System.EventArgs e)
 		{
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.SHFS_HIDESTARTICON);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
 

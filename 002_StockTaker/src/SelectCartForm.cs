@@ -344,7 +344,7 @@ namespace StockTaker
 
 		private void SelectCartForm_Activated(object sender, System.EventArgs e)
 		{
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.SHFS_HIDESTARTICON);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
         private void barcodeScanner_BarcodeScan(object sender, BarcodeScannerEventArgs e)

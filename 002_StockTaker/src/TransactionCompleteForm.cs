@@ -412,7 +412,7 @@ namespace StockTaker
 		private void TransactionCompleteForm_Activated(object sender, System.EventArgs e)
 		{
 			//don't let the user access the taskbar
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.SHFS_HIDESTARTICON);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 		#endregion
 	}

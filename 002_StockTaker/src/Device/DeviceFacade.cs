@@ -11,6 +11,10 @@ namespace StockTaker.Device
 	{
 		[DllImport("coredll.dll")]
 		static extern int SystemParametersInfo(int uiAction, int uiParam, string pvParam, int fWinIni);
+		// The same call with a buffer that is handed back: Mono copies a string argument and never
+		// returns what the call writes into it.
+		[DllImport("coredll.dll", EntryPoint = "SystemParametersInfo")]
+		static extern int SystemParametersInfo(int uiAction, int uiParam, System.Text.StringBuilder pvParam, int fWinIni);
 		private const int SPI_GETOEMINFO = 258;
 
 
@@ -94,10 +98,10 @@ namespace StockTaker.Device
 
 		public static string GetOemInfo()
 		{
-			string test = new string(' ', 50);
+			System.Text.StringBuilder test = new System.Text.StringBuilder(50);
 			SystemParametersInfo(SPI_GETOEMINFO, 50, test, 0); 
-			test = test.Substring(0, test.IndexOf('\0'));
-			return test;
+			// The text ends at its terminating null, so an empty answer is an empty string.
+			return test.ToString();
 		}
 	}
 }
