@@ -33,6 +33,7 @@ namespace StockTaker.WebServiceStub
 			if (builder.Configuration["urls"] == null)
 				builder.WebHost.UseUrls(k_DefaultUrl);
 			builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+			builder.Logging.AddFilter("SoapCore", LogLevel.Warning);
 			builder.Services.AddSingleton(folders);
 			builder.Services.AddSingleton<IHhWebServices, HhWebServicesStub>();
 			builder.Services.AddSoapCore();
