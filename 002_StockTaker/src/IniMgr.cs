@@ -459,7 +459,7 @@ namespace StockTaker
                     if (szValue.Length == 0)
                     {
                         ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("IniMgrDefltStrtNotSet");
-                        throw new System.Exception();
+                        throw new System.Exception(ErrorHandler.Instance.ErrorMessage);
                     }
                     try
                     {

@@ -1399,7 +1399,7 @@ namespace StockTaker
 						m_dsPurchaseOrders.Tables["LineItem"].Rows.Add(new object[9] 
 							 {
 								 strLines[8], strLines[9], strLines[0], strLines[4],
-								 strLines[3], strLines[5], strLines[6], strLines[7],
+								 strLines[3], strLines[6], strLines[5], strLines[7],
 								 (int)deptRow[0]["DP_ID"]
 							 });
 
