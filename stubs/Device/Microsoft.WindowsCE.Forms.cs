@@ -46,11 +46,11 @@ namespace Microsoft.WindowsCE.Forms
 
 	public class MessageWindow
 	{
-		private readonly Window window;
+		private Window window;
 
 		public MessageWindow()
 		{
-			window = new Window(this);
+			new Window(this);
 		}
 
 		public IntPtr Hwnd
@@ -72,7 +72,10 @@ namespace Microsoft.WindowsCE.Forms
 			public Window(MessageWindow owner)
 			{
 				this.owner = owner;
-				CreateHandle(new CreateParams());
+				owner.window = this;
+				CreateParams cp = new CreateParams();
+				cp.Caption = string.Empty;
+				CreateHandle(cp);
 			}
 
 			protected override void WndProc(ref System.Windows.Forms.Message m)

@@ -26,8 +26,8 @@ namespace StockTaker.Tests
 		public void IniWithoutLicenceLoadsEveryKeyCreateIniWrites()
 		{
 			TestEnv.LoadIni(Url);
-			Assert.Equal("HF01", IniMgr.Instance.FacilityMnemonic);
-			Assert.Equal("Test Facility", IniMgr.Instance.FacilityDescription);
+			Assert.Equal("F001", IniMgr.Instance.FacilityMnemonic);
+			Assert.Equal("Central Hospital", IniMgr.Instance.FacilityDescription);
 			Assert.Equal("1234", IniMgr.Instance.AdminPassword);
 			Assert.True(IniMgr.Instance.ZeroFeature);
 			Assert.Equal(Url, StockListMgr.Instance.Proxy.Url);

@@ -23,16 +23,27 @@ namespace StockTaker.Tests
 			get { return Path.Combine(ExeDir, StockTakerIni.INI_FILE_NAME); }
 		}
 
+		/// <summary>Folders of the transmission (StockTakeBackUp) and of the partial stock take (TransactionPath).</summary>
+		public static string InvDir
+		{
+			get { return Path.Combine(ExeDir, "work", "StockTakeFile"); }
+		}
+
+		public static string TractDir
+		{
+			get { return Path.Combine(ExeDir, "work", "IncompleteTransaction"); }
+		}
+
 		/// <summary>
 		/// An ini with no LicenceKey and no DefaultStart line: it loads with no licensed component.
 		/// </summary>
 		public static void WriteIni(string wsUrl, params string[] extraLines)
 		{
 			string[] lines = {
-				"StockTakeBackUp~" + StockTakerIni.STOCK_TAKE_DATA_PATH,
-				"TransactionPath~" + StockTakerIni.PARTIAL_STOCK_TAKE_PATH,
-				"FacilityId~HF01",
-				"FacilityDesc~Test Facility",
+				"StockTakeBackUp~" + InvDir,
+				"TransactionPath~" + TractDir,
+				"FacilityId~F001",
+				"FacilityDesc~Central Hospital",
 				"HHTFilePrefix~",
 				"WebServiceUrl~" + wsUrl,
 				"KioskMode~False",
@@ -49,6 +60,10 @@ namespace StockTaker.Tests
 
 		public static void LoadIni(string wsUrl, params string[] extraLines)
 		{
+			Ui.Reset();
+			if (Directory.Exists(Path.Combine(ExeDir, "work")))
+				Directory.Delete(Path.Combine(ExeDir, "work"), true);
+			StockListMgr.Instance.Reset();
 			WriteIni(wsUrl, extraLines);
 			Assert.True(IniMgr.Instance.LoadSettings(), ErrorHandler.Instance.ErrorMessage);
 		}
