@@ -290,6 +290,7 @@ namespace StockTaker
    
                     ((DataTable)this.cboDept.DataSource).DefaultView.RowFilter = filterDelvs.ToString();
                     ((DataTable)this.cboDept.DataSource).DefaultView.Sort = "DT_DeptName";
+                    this.SelectPosition(this.cboDept);
 
                 }
 			}
@@ -374,7 +375,8 @@ namespace StockTaker
                         filterDelvs.Append(")");
 
                         ((DataTable)this.cboDept.DataSource).DefaultView.RowFilter = filterDelvs.ToString();
-
+                        this.SelectPosition(this.cboDept);
+                        this.SelectPosition(this.cboPo);
                     }
 
 				}
@@ -415,6 +417,7 @@ namespace StockTaker
                     filter.Append(", -1) = -1");
 
                     ((DataTable)this.cboPo.DataSource).DefaultView.RowFilter = filter.ToString();
+                    this.SelectPosition(this.cboPo);
                     this.cboPo.Enabled = true;
                 }
                 else
@@ -531,7 +534,8 @@ namespace StockTaker
                         filter.Append(")");
 
                         ((DataTable)this.cboDept.DataSource).DefaultView.RowFilter = filter.ToString();
-
+                        this.SelectPosition(this.cboDept);
+                        this.SelectPosition(this.cboPo);
                     }
 				}
 			}
@@ -585,6 +589,16 @@ namespace StockTaker
                 MessageBox.Show(sb.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
             }
 
+        }
+
+        // Mono's ComboBox drops its selection when the view it is bound to is reset (a new Sort or
+        // RowFilter) while the list keeps its position; select that position again.
+        private void SelectPosition(ComboBox combo)
+        {
+            if (combo.SelectedIndex == -1 && combo.Items.Count > 0)
+            {
+                combo.SelectedIndex = this.BindingContext[combo.DataSource].Position;
+            }
         }
 
         private void ViewPO_Closing(object sender, CancelEventArgs e)

@@ -48,7 +48,8 @@ namespace StockTaker.Tests
 			s_Handlers.Add(f =>
 			{
 				if (!(f is T) || !f.Visible) return false;
-				act((T)f);
+				// Run outside the timer's tick, so that a message box the action raises is answered too
+				f.BeginInvoke((MethodInvoker)(() => act((T)f)));
 				return true;
 			});
 		}

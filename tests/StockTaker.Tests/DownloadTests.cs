@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using StockTaker;
+using Xunit;
+
+namespace StockTaker.Tests
+{
+	public class DownloadTests : IClassFixture<WebService>
+	{
+		readonly WebService m_Ws;
+
+		public DownloadTests(WebService ws)
+		{
+			m_Ws = ws;
+		}
+
+		static string[] CartRows(SelectCartForm carts)
+		{
+			return Ui.Get<ListView>(carts, "lvwCarts").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+		}
+
+		[Fact]
+		public void ScheduledListsAreDownloadedIntoSelectCart()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			MainForm main = new MainForm();
+			main.Show();
+			Ui.Click(main, "cmdViewSchedule");
+			SelectDayForm days = Ui.WaitFor<SelectDayForm>();
+			foreach (ListViewItem day in Ui.Get<ListView>(days, "lvwWeekDays").Items)
+				day.Checked = day.Text == "Monday" || day.Text == "Wednesday";
+			Ui.Click(days, "cmdDownloadSchedule");
+
+			SelectScheduleFrom schedules = Ui.WaitFor<SelectScheduleFrom>();
+			ComboBox[] combos = Ui.Get<ComboBox[]>(schedules, "cboDescriptions");
+			Assert.Equal(new[] { "ER carts", "ICU cart" }, combos[0].Items.Cast<ScheduleDetails>().Select(s => s.Description));
+			Assert.Equal(103L, combos[1].SelectedValue);
+			Ui.Click(schedules, "cmdSelect");
+
+			DnLdScheduleResultsForm results = Ui.WaitFor<DnLdScheduleResultsForm>();
+			Assert.Equal("RECOV1", Ui.Ctl(results, "txtDialog").Text.Trim());
+			Ui.Click(results, "cmdContinue");
+
+			SelectCartForm carts = Ui.WaitFor<SelectCartForm>();
+			Assert.Equal(new[] { "ERMAIN", "ERTRAUMA", "WARD3" }, CartRows(carts));
+			Assert.Equal(new[] { 4, 3, 3 }, StockListMgr.Instance.Inventories.Cast<Inventory>().Select(i => i.StockItems.Count));
+			Assert.Empty(Ui.Messages);
+			Assert.Empty(Ui.Errors);
+		}
+			static void Check(SelectInventoryForm select, params string[] mnemonics)
+		{
+			foreach (ListViewItem row in Ui.Get<ListView>(select, "lvwMnemonics").Items)
+				row.Checked = mnemonics.Contains(row.Text);
+		}
+
+		[Fact]
+		public void AvailableListsAreDownloadedIntoSelectCartAndCachedListsReused()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			System.IO.File.WriteAllText(TestEnv.IniFile, System.IO.File.ReadAllText(TestEnv.IniFile).Replace("CacheMode~False", "CacheMode~True"));
+			Assert.True(IniMgr.Instance.LoadSettings());
+			MainForm main = new MainForm();
+			main.Show();
+			Ui.Click(main, "cmdViewCarts");
+			DnldAvailableMnemonicsForm available = Ui.WaitFor<DnldAvailableMnemonicsForm>();
+			Ui.Until(() => Ui.Ctl(available, "cmdContinue").Visible);
+			Assert.Contains("PHARM.dat", Ui.Ctl(available, "txtDialog").Text);
+			Ui.Click(available, "cmdContinue");
+
+			SelectInventoryForm select = Ui.WaitFor<SelectInventoryForm>();
+			Check(select, "ERCART1", "WARD3A");
+			Ui.Click(select, "cmdDownload");
+			SelectCartForm carts = Ui.WaitFor<SelectCartForm>();
+			Assert.Equal(new[] { "ERMAIN", "WARD3" }, CartRows(carts));
+			Assert.Equal("100234501", StockListMgr.Instance.Inventories[0].StockItems[0].StockNumber);
+
+			// A count taken, then the lists are asked for again: CacheMode is on
+			StockListMgr.Instance.Inventories[0].StockItems[0].QuantityOnHand = 5;
+			carts.Close();
+			Ui.Click(main, "cmdViewCarts");
+			carts = Ui.WaitFor<SelectCartForm>();
+			Assert.Null(Ui.Open<DnldAvailableMnemonicsForm>());
+			Assert.Equal(new[] { "ERMAIN", "WARD3" }, CartRows(carts));
+			Assert.Equal(-1, StockListMgr.Instance.Inventories[0].StockItems[0].QuantityOnHand);
+			Assert.Empty(Ui.Messages);
+			Assert.Empty(Ui.Errors);
+		}
+
+		[Fact]
+		public void ScannedListIsCheckedAndUnknownCodeRefused()
+		{
+			string scans = System.IO.Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("STOCKTAKER_OEMINFO", "Intermec CN3");
+			Environment.SetEnvironmentVariable("STOCKTAKER_SCAN_FILE", scans);
+			try
+			{
+				TestEnv.LoadIni(m_Ws.Url);
+				StockListMgr.Instance.DownloadInventoryMnemonics(true);
+				Ui.Until(() => StockListMgr.Instance.AscynResult.IsCompleted);
+				SelectInventoryForm select = new SelectInventoryForm(FormType.Main);
+				select.Show();
+				ListView rows = Ui.Get<ListView>(select, "lvwMnemonics");
+				System.IO.File.AppendAllText(scans, "WARD3A\nNOSUCH\n");
+				Ui.Until(() => Ui.Messages.Count > 0);
+				Assert.Equal(new[] { "WARD3A" }, rows.CheckedItems.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal(new[] { "Stock list named NOSUCH could not be found" }, Ui.Messages);
+				select.Close();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("STOCKTAKER_OEMINFO", null);
+				Environment.SetEnvironmentVariable("STOCKTAKER_SCAN_FILE", null);
+				System.IO.File.Delete(scans);
+			}
+			Assert.Empty(Ui.Errors);
+		}
+	}
+}
