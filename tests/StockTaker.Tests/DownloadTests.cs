@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using StockTaker;
 using Xunit;
@@ -58,7 +63,7 @@ namespace StockTaker.Tests
 		public void AvailableListsAreDownloadedIntoSelectCartAndCachedListsReused()
 		{
 			TestEnv.LoadIni(m_Ws.Url);
-			System.IO.File.WriteAllText(TestEnv.IniFile, System.IO.File.ReadAllText(TestEnv.IniFile).Replace("CacheMode~False", "CacheMode~True"));
+			File.WriteAllText(TestEnv.IniFile, File.ReadAllText(TestEnv.IniFile).Replace("CacheMode~False", "CacheMode~True"));
 			Assert.True(IniMgr.Instance.LoadSettings());
 			MainForm main = new MainForm();
 			main.Show();
@@ -90,7 +95,7 @@ namespace StockTaker.Tests
 		[Fact]
 		public void ScannedListIsCheckedAndUnknownCodeRefused()
 		{
-			string scans = System.IO.Path.GetTempFileName();
+			string scans = Path.GetTempFileName();
 			Environment.SetEnvironmentVariable("STOCKTAKER_OEMINFO", "Intermec CN3");
 			Environment.SetEnvironmentVariable("STOCKTAKER_SCAN_FILE", scans);
 			try
@@ -101,7 +106,7 @@ namespace StockTaker.Tests
 				SelectInventoryForm select = new SelectInventoryForm(FormType.Main);
 				select.Show();
 				ListView rows = Ui.Get<ListView>(select, "lvwMnemonics");
-				System.IO.File.AppendAllText(scans, "WARD3A\nNOSUCH\n");
+				File.AppendAllText(scans, "WARD3A\nNOSUCH\n");
 				Ui.Until(() => Ui.Messages.Count > 0);
 				Assert.Equal(new[] { "WARD3A" }, rows.CheckedItems.Cast<ListViewItem>().Select(i => i.Text));
 				Assert.Equal(new[] { "Stock list named NOSUCH could not be found" }, Ui.Messages);
@@ -111,9 +116,94 @@ namespace StockTaker.Tests
 			{
 				Environment.SetEnvironmentVariable("STOCKTAKER_OEMINFO", null);
 				Environment.SetEnvironmentVariable("STOCKTAKER_SCAN_FILE", null);
-				System.IO.File.Delete(scans);
+				File.Delete(scans);
 			}
 			Assert.Empty(Ui.Errors);
+		}
+			/// <summary>
+		/// Between the program and the stand-in: answers the named operations itself (with a
+		/// response element given as XML), passes every other request on to the stand-in.
+		/// </summary>
+		sealed class AnsweringProxy : IDisposable
+		{
+			readonly HttpListener m_Listener = new HttpListener();
+			readonly string m_Target;
+			readonly Dictionary<string, string> m_Answers;
+			public readonly string Url;
+
+			public AnsweringProxy(string target, Dictionary<string, string> answers)
+			{
+				m_Target = target;
+				m_Answers = answers;
+				int port = new Random().Next(20000, 60000);
+				m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+				m_Listener.Start();
+				Url = "http://127.0.0.1:" + port + "/HhWebServices.asmx";
+				new Thread(Serve) { IsBackground = true }.Start();
+			}
+
+			void Serve()
+			{
+				while (m_Listener.IsListening)
+				{
+					HttpListenerContext ctx;
+					try { ctx = m_Listener.GetContext(); }
+					catch (Exception) { return; }
+					string action = ctx.Request.Headers["SOAPAction"].Trim('"');
+					string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+					string answer;
+					byte[] reply;
+					if (m_Answers.TryGetValue(action.Substring(action.LastIndexOf('/') + 1), out answer))
+					{
+						reply = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+							+ answer + "</soap:Body></soap:Envelope>");
+						ctx.Response.ContentType = "text/xml; charset=utf-8";
+					}
+					else
+					{
+						WebClient client = new WebClient();
+						client.Headers["SOAPAction"] = ctx.Request.Headers["SOAPAction"];
+						client.Headers["Content-Type"] = ctx.Request.ContentType;
+						reply = client.UploadData(m_Target, Encoding.UTF8.GetBytes(body));
+						ctx.Response.ContentType = client.ResponseHeaders["Content-Type"];
+					}
+					ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+					ctx.Response.Close();
+				}
+			}
+
+			public void Dispose()
+			{
+				m_Listener.Close();
+			}
+		}
+
+		[Theory]
+		[InlineData("DownloadSpecificInventoryMnemonics", "<DownloadSpecificInventoryMnemonicsResponse xmlns=\"StockTakerWebServices\" />")]
+		[InlineData("DownloadSpecificInventoryMnemonics", "<DownloadSpecificInventoryMnemonicsResponse xmlns=\"StockTakerWebServices\"><DownloadSpecificInventoryMnemonicsResult /></DownloadSpecificInventoryMnemonicsResponse>")]
+		[InlineData("DownloadStockList", "<DownloadStockListResponse xmlns=\"StockTakerWebServices\" />")]
+		[InlineData("DownloadStockList", "<DownloadStockListResponse xmlns=\"StockTakerWebServices\"><DownloadStockListResult /></DownloadStockListResponse>")]
+		public void NothingReturnedEndsInTheFormsOwnMessage(string operation, string response)
+		{
+			using (AnsweringProxy proxy = new AnsweringProxy(m_Ws.Url, new Dictionary<string, string> { { operation, response } }))
+			{
+				TestEnv.LoadIni(proxy.Url);
+				new DnldScheduleForm(new long[] { 101 }).Show();
+				if (operation == "DownloadStockList")
+				{
+					Ui.Until(() => Ui.Messages.Count > 0);
+					Assert.StartsWith(ResMgr.Instance.GetString("DlSchdFrmDwldErr"), Ui.Messages[0]);
+				}
+				else
+				{
+					// The schedule named lists that no file holds: none to download
+					DnLdScheduleResultsForm results = Ui.WaitFor<DnLdScheduleResultsForm>();
+					Ui.Click(results, "cmdContinue");
+					Assert.Equal(new[] { ResMgr.Instance.GetString("DlShRsFrmNoInvsSelected") }, Ui.Messages);
+				}
+				Assert.DoesNotContain("Object reference", string.Join(" ", Ui.Messages));
+				Assert.Empty(Ui.Errors);
+			}
 		}
 	}
 }
