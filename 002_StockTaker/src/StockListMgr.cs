@@ -1177,7 +1177,7 @@ namespace StockTaker
 			try
 			{
 				m_MutexThreadControl.WaitOne();
-				specificMnemsReturned = m_Proxy.EndDownloadSpecificInventoryMnemonics(ar);
+				specificMnemsReturned = m_Proxy.EndDownloadSpecificInventoryMnemonics(ar) ?? new SpecificMnems();
 				if ( specificMnemsReturned.Mnemonics == null || specificMnemsReturned.Mnemonics.Count == 0 )
 				{
 					m_MnemonicsToDownload.Clear();
@@ -1269,7 +1269,7 @@ namespace StockTaker
 			{
 				m_MutexThreadControl.WaitOne();
 				invReturned = m_Proxy.EndDownloadStockList( ar );
-				if ( invReturned.Count > 0 )
+				if ( invReturned != null && invReturned.Count > 0 )
 				{
 					foreach ( Inventory inv in invReturned )
 					{

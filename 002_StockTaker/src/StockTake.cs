@@ -558,7 +558,7 @@ namespace StockTaker
                                         }
                                         break;
                             case DownloadStage.VerifySchedule:
-                                        if (StockListMgr.Instance.MnemonicsToDownload.Count > 0)
+                                        if (StockListMgr.Instance.MnemonicsToDownload.Count > 0 || StockListMgr.Instance.SLFsToDownload.Count == 0)
                                         {
                                             tmrLoadTimer.Enabled = false;
                                             this.Close();

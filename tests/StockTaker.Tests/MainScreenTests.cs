@@ -59,5 +59,27 @@ namespace StockTaker.Tests
 			main.Close();
 			Assert.Empty(Ui.Errors);
 		}
+	
+		[Fact]
+		public void HealthFacilityDownloadFailureEndsWithItsMessage()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			MainForm main = new MainForm();
+			main.Show();
+			m_Ws.Stop();
+			try
+			{
+				Ui.Get<MenuItem>(main, "mnuItmHlthFclty").PerformClick();
+				Ui.Until(() => Ui.Messages.Count == 1 && Ui.Open<DnldFacilityDetailsForm>() == null);
+			}
+			finally
+			{
+				m_Ws.Start();
+			}
+			Assert.StartsWith(ResMgr.Instance.GetString("DlHfDetailsDnldErr"), Ui.Messages[0]);
+			Assert.Null(Ui.Open<SelectNewFacilityForm>());
+			Assert.Contains("FacilityId~F001", File.ReadAllLines(TestEnv.IniFile));
+			main.Close();
+		}
 	}
 }

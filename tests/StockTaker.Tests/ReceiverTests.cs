@@ -175,7 +175,29 @@ namespace StockTaker.Tests
 			depts.SelectedIndex = 1;
 			Assert.Equal(new[] { "450003" }, pos.Items.Cast<DataRowView>().Select(r => r["DP_PO_ID"]));
 			Assert.Equal(3, items.DataRows.Count);
-			Assert.Empty(Ui.Messages);
+
+			// The same NPRs offered again are not added twice
+			Ui.Click(view, "cmdDone");
+			Directory.Delete(m_Ws.Uploads("F001", "NPR"), true);
+			Download(hub);
+			Assert.Equal(3, Table("DeptPO").Rows.Count);
+			Assert.Equal(8, Table("LineItem").Rows.Count);
+			Assert.Equal(new[] { Text("VwPoFrmIncompleteDels") }, Ui.Messages);
+			Assert.Empty(Ui.Errors);
+		}
+
+		[Fact]
+		public void NoNprDataIsReported()
+		{
+			Fresh();
+			Directory.CreateDirectory(m_Ws.Uploads("F001", "NPR"));
+			UploadDownloadForm hub = SignIn();
+			Ui.Click(hub, "cmdDownloadNPR");
+			DownloadNPRsForm download = Ui.WaitFor<DownloadNPRsForm>();
+			Ui.Until(() => download.IsDisposed);
+			Assert.Equal(new[] { Text("DlNPRsFrmNoData") }, Ui.Messages);
+			Assert.Null(Ui.Open<ViewPO>());
+			Assert.Empty(Table("DeptPO").Rows);
 			Assert.Empty(Ui.Errors);
 		}
 
@@ -255,6 +277,84 @@ namespace StockTaker.Tests
 			DataSet saved = new DataSet();
 			saved.ReadXml(NprXml);
 			Assert.Empty(saved.Tables["DeptPO"].Rows);
+			Assert.Empty(Ui.Errors);
+		}
+
+		/// <summary>Signed in with 450001 refused and 450002, 450003 open, back in the hub.</summary>
+		UploadDownloadForm OneRefused()
+		{
+			Fresh();
+			UploadDownloadForm hub = SignIn();
+			ViewPO view = Download(hub);
+			Ui.Click(view, "cmdRefuse");
+			Ui.Click(view, "cmdDone");
+			Ui.Activate(hub);
+			Ui.Messages.Clear();
+			return hub;
+		}
+
+		[Theory]
+		[InlineData("cmdDownloadNPR", "DlNPRsFrmDownloadErr")]
+		[InlineData("cmdUploadData", "UpDelFrmUploadErr")]
+		public void AFailedDownloadOrUploadIsReportedAndThePOsAreKept(string button, string message)
+		{
+			UploadDownloadForm hub = OneRefused();
+			m_Ws.Stop();
+			try
+			{
+				Ui.Click(hub, button);
+				Ui.Until(() => Ui.Messages.Count > 0);
+				Ui.Until(() => Ui.Open<DownloadNPRsForm>() == null && Ui.Open<UploadDeliveriesForm>() == null);
+			}
+			finally
+			{
+				m_Ws.Start();
+			}
+			Assert.StartsWith(Text(message), Ui.Messages.Single());
+			Assert.Equal(new[] { "450001|0", "450002|", "450003|" }, Table("DeptPO").Rows.Cast<DataRow>().Select(r => r["DP_PO_ID"] + "|" + r["DP_Status"]));
+			Assert.Equal(2, Table("Department").Rows.Count);
+			Assert.Equal(8, Table("LineItem").Rows.Count);
+			Assert.False(Directory.Exists(m_Ws.Uploads("F001", "Deliveries")));
+			Assert.Empty(Ui.Errors);
+		}
+
+		[Fact]
+		public void DoneAndDeletePOsAskFirst()
+		{
+			UploadDownloadForm hub = OneRefused();
+
+			// Done with a delivery waiting: No stays, Yes saves
+			Ui.Answers.Enqueue(DialogResult.No);
+			Ui.Click(hub, "cmdDone");
+			Assert.False(hub.IsDisposed);
+			Assert.False(File.Exists(NprXml));
+			Assert.Equal(new[] { Text("UpDwFrmDataToUpload") }, Ui.Messages);
+
+			// Delete POs: No to the question, then Cancel at the PIN, keep the open POs
+			MenuItem delete = Ui.Get<MenuItem>(hub, "mnuDelPOs");
+			Ui.Answers.Enqueue(DialogResult.No);
+			delete.PerformClick();
+			Ui.OnShown<AuthForm>(auth => Ui.Click(auth, "cmdCancel"));
+			delete.PerformClick();
+			Assert.Equal(3, Table("DeptPO").Rows.Count);
+			Assert.True(Ui.Ctl(hub, "cmdCurrent").Enabled);
+
+			// With the PIN the open POs go, the refused one stays for upload; then there is nothing to delete
+			Ui.OnShown<AuthForm>(auth =>
+			{
+				Ui.Ctl(auth, "txtPassword").Text = "1234";
+				Ui.Click(auth, "cmdOk");
+			});
+			delete.PerformClick();
+			Assert.Equal(new[] { "450001" }, Table("DeptPO").Rows.Cast<DataRow>().Select(r => (string)r["DP_PO_ID"]));
+			delete.PerformClick();
+			Assert.Equal(Text("RecMnFrmNoPOs"), Ui.Messages.Last());
+
+			Ui.Click(hub, "cmdDone");
+			Assert.True(hub.IsDisposed);
+			DataSet saved = new DataSet();
+			saved.ReadXml(NprXml);
+			Assert.Equal(1, saved.Tables["DeptPO"].Rows.Count);
 			Assert.Empty(Ui.Errors);
 		}
 	}
