@@ -377,6 +377,7 @@ namespace StockTaker
                         ((DataTable)this.cboDept.DataSource).DefaultView.RowFilter = filterDelvs.ToString();
                         this.SelectPosition(this.cboDept);
                         this.SelectPosition(this.cboPo);
+
                     }
 
 				}
@@ -536,6 +537,7 @@ namespace StockTaker
                         ((DataTable)this.cboDept.DataSource).DefaultView.RowFilter = filter.ToString();
                         this.SelectPosition(this.cboDept);
                         this.SelectPosition(this.cboPo);
+
                     }
 				}
 			}

@@ -33,13 +33,13 @@ namespace StockTaker.Tests
 		}
 
 		/// <summary>A fresh ini and no saved NPR data; the stand-in offers the facility's NPR files again.</summary>
-		void Fresh(string facility = "F001")
+		void Fresh()
 		{
-			TestEnv.LoadIni(m_Ws.Url, facility == "F001" ? new string[0] : new[] { "FacilityId~" + facility });
+			TestEnv.LoadIni(m_Ws.Url);
 			if (File.Exists(NprXml))
 				File.Delete(NprXml);
-			if (Directory.Exists(m_Ws.Uploads(facility, "NPR")))
-				Directory.Delete(m_Ws.Uploads(facility, "NPR"), true);
+			if (Directory.Exists(m_Ws.Uploads("F001", "NPR")))
+				Directory.Delete(m_Ws.Uploads("F001", "NPR"), true);
 		}
 
 		/// <summary>ReceiverMain > Start > LoginForm > Login as the preselected user.</summary>
@@ -66,6 +66,12 @@ namespace StockTaker.Tests
 			ViewPO view = Ui.WaitFor<ViewPO>();
 			Ui.Activate(view);
 			return view;
+		}
+
+		string[] Deliveries()
+		{
+			string dir = m_Ws.Uploads("F001", "Deliveries");
+			return Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
 		}
 
 		static DataTable Table(string name)
@@ -238,11 +244,12 @@ namespace StockTaker.Tests
 			Assert.True(Ui.Ctl(hub, "cmdCurrent").Enabled);
 
 			// Upload: the completed POs, their department and line items reach the stand-in and leave the hand-held
+			string[] uploads = Deliveries();
 			Ui.Click(hub, "cmdUploadData");
 			UploadDeliveriesForm upload = Ui.WaitFor<UploadDeliveriesForm>();
 			Ui.Until(() => upload.IsDisposed);
 			DataSet sent = new DataSet();
-			sent.ReadXml(Directory.GetFiles(m_Ws.Uploads("F001", "Deliveries")).Single());
+			sent.ReadXml(Deliveries().Except(uploads).Single());
 			Assert.Equal(new[] { "2001" }, sent.Tables["Department"].Rows.Cast<DataRow>().Select(r => (string)r["DT_ID"]));
 			Assert.Equal(new[] { "450001|0", "450002|1" }, sent.Tables["DeptPO"].Rows.Cast<DataRow>().Select(r => r["DP_PO_ID"] + "|" + r["DP_Status"]));
 			Assert.Equal(signed, sent.Tables["DeptPO"].Rows[1]["DP_Signature"]);
@@ -299,6 +306,7 @@ namespace StockTaker.Tests
 		public void AFailedDownloadOrUploadIsReportedAndThePOsAreKept(string button, string message)
 		{
 			UploadDownloadForm hub = OneRefused();
+			int uploads = Deliveries().Length;
 			m_Ws.Stop();
 			try
 			{
@@ -314,7 +322,7 @@ namespace StockTaker.Tests
 			Assert.Equal(new[] { "450001|0", "450002|", "450003|" }, Table("DeptPO").Rows.Cast<DataRow>().Select(r => r["DP_PO_ID"] + "|" + r["DP_Status"]));
 			Assert.Equal(2, Table("Department").Rows.Count);
 			Assert.Equal(8, Table("LineItem").Rows.Count);
-			Assert.False(Directory.Exists(m_Ws.Uploads("F001", "Deliveries")));
+			Assert.Equal(uploads, Deliveries().Length);
 			Assert.Empty(Ui.Errors);
 		}
 
@@ -323,7 +331,7 @@ namespace StockTaker.Tests
 		{
 			UploadDownloadForm hub = OneRefused();
 
-			// Done with a delivery waiting: No stays, Yes saves
+			// Done with a delivery waiting, answered No: the hub stays and nothing is saved
 			Ui.Answers.Enqueue(DialogResult.No);
 			Ui.Click(hub, "cmdDone");
 			Assert.False(hub.IsDisposed);
@@ -350,6 +358,7 @@ namespace StockTaker.Tests
 			delete.PerformClick();
 			Assert.Equal(Text("RecMnFrmNoPOs"), Ui.Messages.Last());
 
+			// Done answered Yes keeps the refused PO for a later upload
 			Ui.Click(hub, "cmdDone");
 			Assert.True(hub.IsDisposed);
 			DataSet saved = new DataSet();

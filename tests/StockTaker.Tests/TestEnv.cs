@@ -64,6 +64,7 @@ namespace StockTaker.Tests
 			if (Directory.Exists(Path.Combine(ExeDir, "work")))
 				Directory.Delete(Path.Combine(ExeDir, "work"), true);
 			StockListMgr.Instance.Reset();
+			IniMgr.Instance.Components.Clear();
 			WriteIni(wsUrl, extraLines);
 			Assert.True(IniMgr.Instance.LoadSettings(), ErrorHandler.Instance.ErrorMessage);
 		}
