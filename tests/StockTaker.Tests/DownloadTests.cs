@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -53,7 +54,8 @@ namespace StockTaker.Tests
 			Assert.Empty(Ui.Messages);
 			Assert.Empty(Ui.Errors);
 		}
-			static void Check(SelectInventoryForm select, params string[] mnemonics)
+
+		static void Check(SelectInventoryForm select, params string[] mnemonics)
 		{
 			foreach (ListViewItem row in Ui.Get<ListView>(select, "lvwMnemonics").Items)
 				row.Checked = mnemonics.Contains(row.Text);
@@ -120,7 +122,8 @@ namespace StockTaker.Tests
 			}
 			Assert.Empty(Ui.Errors);
 		}
-			/// <summary>
+
+		/// <summary>
 		/// Between the program and the stand-in: answers the named operations itself (with a
 		/// response element given as XML), passes every other request on to the stand-in.
 		/// </summary>
@@ -135,7 +138,10 @@ namespace StockTaker.Tests
 			{
 				m_Target = target;
 				m_Answers = answers;
-				int port = new Random().Next(20000, 60000);
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
 				m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 				m_Listener.Start();
 				Url = "http://127.0.0.1:" + port + "/HhWebServices.asmx";
@@ -196,7 +202,7 @@ namespace StockTaker.Tests
 				}
 				else
 				{
-					// The schedule named lists that no file holds: none to download
+					// Nothing missing and no file to download from: the results form has its message
 					DnLdScheduleResultsForm results = Ui.WaitFor<DnLdScheduleResultsForm>();
 					Ui.Click(results, "cmdContinue");
 					Assert.Equal(new[] { ResMgr.Instance.GetString("DlShRsFrmNoInvsSelected") }, Ui.Messages);
