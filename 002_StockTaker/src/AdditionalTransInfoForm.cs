@@ -238,13 +238,6 @@ namespace StockTaker
 				this.labelSupplyingInventory.Visible = true;
 				this.labelForInventory.Visible = true;
 
-				//set supplying and destination inventories if these have been set before
-				if(StockListMgr.Instance.forInventory != "" || StockListMgr.Instance.supplyInventory != "")
-				{
-					this.txtSupplyingInventory.Text = StockListMgr.Instance.supplyInventory;
-					this.txtForInventory.Text = StockListMgr.Instance.forInventory;
-				}
-
 				this.lblTransType.Text = "Inventory Restock Requisition";
 
 				//get valid inventories and store in controls
@@ -256,6 +249,13 @@ namespace StockTaker
 						txtSupplyingInventory.Items.Add(inventory);
 						txtForInventory.Items.Add(inventory);
 					}
+				}
+
+				//set supplying and destination inventories if these have been set before
+				if(StockListMgr.Instance.forInventory != "" || StockListMgr.Instance.supplyInventory != "")
+				{
+					this.txtSupplyingInventory.Text = StockListMgr.Instance.supplyInventory;
+					this.txtForInventory.Text = StockListMgr.Instance.forInventory;
 				}
 			}
 		}

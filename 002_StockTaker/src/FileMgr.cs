@@ -206,6 +206,8 @@ namespace StockTaker
 						CreateBatchEntry( k_PtIssueHeader, k_PtIssueRec );
 						break;
 
+					default:
+						throw( new Exception( "Unknown transaction type: " + transType ) );
 				}
 			}
 
@@ -254,6 +256,8 @@ namespace StockTaker
 						CreateIncompleteTractFile( TransactionType.PatientIssue );
 						break;
 
+					default:
+						throw( new Exception( "Unknown transaction type: " + transType ) );
 				}
 			}
 
@@ -871,7 +875,7 @@ namespace StockTaker
 					szRecord += System.DateTime.Now.ToString("yyyyMMdd");
 
 					// Populate 'Accept Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld5DetailHeader; i++)
 					{
 						if ( i < StockListMgr.Instance.forInventory.Length )
 						{

@@ -1165,6 +1165,9 @@ namespace StockTaker
                 }
                 else if (File.Exists(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName))
                 {
+                    StreamReader sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName);
+                    StockListMgr.Instance.TransType = (TransactionType)Convert.ToInt32(sr.ReadLine().Split("\t".ToCharArray())[1]);
+                    sr.Close();
                     this.PrepareToContinueStockTake();
                 }
                 else //Ok To Proceed with setting up Health Facility

@@ -60,6 +60,7 @@ namespace StockTaker
             this.lvwCarts.FullRowSelect = true;
             this.lvwCarts.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.lvwCarts.Location = new System.Drawing.Point(8, 40);
+            this.lvwCarts.MultiSelect = false;
             this.lvwCarts.Name = "lvwCarts";
             this.lvwCarts.Size = new System.Drawing.Size(224, 144);
             this.lvwCarts.TabIndex = 1;
@@ -108,7 +109,7 @@ namespace StockTaker
             this.Text = "StockTaker";
             this.Load += new System.EventHandler(this.SelectCartForm_Load);
             this.Activated += new System.EventHandler(this.SelectCartForm_Activated);
-            this.GotFocus += new System.EventHandler(this.SelectCartForm_GotFocus);
+            this.Activated += new System.EventHandler(this.SelectCartForm_GotFocus);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.SelectCartForm_Closing);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SelectCartForm_KeyDown);
             ((System.ComponentModel.ISupportInitialize)(this.cmdDone)).EndInit();

@@ -162,6 +162,7 @@ namespace StockTaker
 			this.lvwStockItems.Activation = System.Windows.Forms.ItemActivation.OneClick;
 			this.lvwStockItems.FullRowSelect = true;
 			this.lvwStockItems.Location = new System.Drawing.Point(0, 64);
+			this.lvwStockItems.MultiSelect = false;
 			this.lvwStockItems.Name = "lvwStockItems";
 			this.lvwStockItems.Size = new System.Drawing.Size(240, 128);
 			this.lvwStockItems.TabIndex = 6;
@@ -244,7 +245,7 @@ namespace StockTaker
 			this.Name = "SelectItemForm";
             this.Text = "StockTaker";
 			this.Load += new System.EventHandler(this.SelectItemForm_Load);
-			this.GotFocus += new System.EventHandler(this.SelectItemForm_GotFocus);
+			this.Activated += new System.EventHandler(this.SelectItemForm_GotFocus);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.SelectItemForm_Closing);
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SelectItemForm_KeyDown);
 			((System.ComponentModel.ISupportInitialize)(this.cmdDone)).EndInit();
@@ -736,6 +737,7 @@ namespace StockTaker
 		/// <param name="stockNumber"></param>
 		public void immediateQuantityForm(string stockNumber)
 		{
+			m_ListIndex = StockListMgr.Instance.Inventories[m_InventoryIndex].StockItems.SearchStockNumComplete(stockNumber);
             if (currentQuantityForm == null)
             {
 			    NewQuantityForm();

@@ -316,7 +316,7 @@ namespace StockTaker
 				szFullPath = IniMgr.Instance.InvFilePath + FileMgr.Instance.TransmissionFileName;
 
 				srTransaction = new StreamReader( szFullPath , Encoding.ASCII);
-				szDesc = srTransaction.ReadLine();
+				szDesc = srTransaction.ReadLine().Trim();
 				incrementStockedTransactionCount = Convert.ToInt32( srTransaction.ReadLine() );
 				incrementNotStockedTransactionCount = Convert.ToInt32( srTransaction.ReadLine() );
 

@@ -65,7 +65,8 @@ namespace StockTaker.Device.DolphinScanner
 
         public void StartScan(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Print)
+            // The trigger is the Print key; off the device (X11) that key arrives as PrintScreen.
+            if (e.KeyCode == Keys.Print || e.KeyCode == Keys.PrintScreen)
             {
                 if(!this.oDecodeAssembly.ScanInProgress)
                 {
@@ -80,7 +81,7 @@ namespace StockTaker.Device.DolphinScanner
 
         public void StopScan(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Print)
+            if (e.KeyCode == Keys.Print || e.KeyCode == Keys.PrintScreen)
             {
                 this.oDecodeAssembly.CancelScanBarcode();
                 (sender as Form).KeyDown += new KeyEventHandler(StartScan);
