@@ -65,6 +65,8 @@ namespace StockTaker.Tests
 				Directory.Delete(Path.Combine(ExeDir, "work"), true);
 			StockListMgr.Instance.Reset();
 			IniMgr.Instance.Components.Clear();
+			StockListMgr.Instance.TransType = TransactionType.ProcessCart;
+			StockListMgr.Instance.quickTransaction = false;
 			WriteIni(wsUrl, extraLines);
 			Assert.True(IniMgr.Instance.LoadSettings(), ErrorHandler.Instance.ErrorMessage);
 		}
