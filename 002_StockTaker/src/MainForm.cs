@@ -710,6 +710,7 @@ namespace StockTaker
 
 		private void StartNewStockTake()
 		{
+            StockListMgr.Instance.Reset();
 			SelectDayForm objSelectDay = new SelectDayForm();
 			
             objSelectDay.Show();

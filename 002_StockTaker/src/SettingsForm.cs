@@ -401,8 +401,8 @@ namespace StockTaker
             dlgRes = fAuth.ShowDialog();
             if (dlgRes != DialogResult.OK)
             {
-                // no authentication carry on and close
-                Close();
+                // no authentication carry on and close, once the form has been shown
+                BeginInvoke(new MethodInvoker(Close));
                 return;
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using StockTaker;
 using Xunit;
@@ -77,6 +78,28 @@ namespace StockTaker.Tests
 			Assert.False(settings.IsDisposed);
 			Assert.Equal(before, File.ReadAllText(TestEnv.IniFile));
 			settings.Close();
+		}
+
+		/// <summary>At the first start (no ini) Cancel on the PIN ends the program; from the menu it goes back to the main screen.</summary>
+		[Fact]
+		public void CancelOnThePinClosesSettings()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			File.Delete(TestEnv.IniFile);
+			Ui.OnShown<AuthForm>(auth => Ui.Click(auth, "cmdCancel"));
+			typeof(MainForm).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			Assert.StartsWith(ResMgr.Instance.GetString("MainFrmIniLoadErr"), Ui.Messages.Single());
+			Assert.Null(Ui.Open<SettingsForm>());
+
+			TestEnv.LoadIni(m_Ws.Url);
+			MainForm main = new MainForm();
+			main.Show();
+			Ui.OnShown<AuthForm>(auth => Ui.Click(auth, "cmdCancel"));
+			Ui.Get<MenuItem>(main, "mnuItmSettings").PerformClick();
+			Ui.Until(() => Ui.Open<SettingsForm>() == null);
+			Assert.False(main.IsDisposed);
+			main.Close();
+			Assert.Empty(Ui.Errors);
 		}
 
 		[Fact]

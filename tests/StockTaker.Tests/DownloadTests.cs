@@ -26,12 +26,9 @@ namespace StockTaker.Tests
 			return Ui.Get<ListView>(carts, "lvwCarts").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 		}
 
-		[Fact]
-		public void ScheduledListsAreDownloadedIntoSelectCart()
+		/// <summary>Stock Take Schedule: the Monday and Wednesday schedules' lists, down to SelectCartForm.</summary>
+		static SelectCartForm Schedule(MainForm main)
 		{
-			TestEnv.LoadIni(m_Ws.Url);
-			MainForm main = new MainForm();
-			main.Show();
 			Ui.Click(main, "cmdViewSchedule");
 			SelectDayForm days = Ui.WaitFor<SelectDayForm>();
 			foreach (ListViewItem day in Ui.Get<ListView>(days, "lvwWeekDays").Items)
@@ -47,8 +44,16 @@ namespace StockTaker.Tests
 			DnLdScheduleResultsForm results = Ui.WaitFor<DnLdScheduleResultsForm>();
 			Assert.Equal("RECOV1", Ui.Ctl(results, "txtDialog").Text.Trim());
 			Ui.Click(results, "cmdContinue");
+			return Ui.WaitFor<SelectCartForm>();
+		}
 
-			SelectCartForm carts = Ui.WaitFor<SelectCartForm>();
+		[Fact]
+		public void ScheduledListsAreDownloadedIntoSelectCart()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			MainForm main = new MainForm();
+			main.Show();
+			SelectCartForm carts = Schedule(main);
 			Assert.Equal(new[] { "ERMAIN", "ERTRAUMA", "WARD3" }, CartRows(carts));
 			Assert.Equal(new[] { 4, 3, 3 }, StockListMgr.Instance.Inventories.Cast<Inventory>().Select(i => i.StockItems.Count));
 			Assert.Empty(Ui.Messages);
@@ -90,6 +95,10 @@ namespace StockTaker.Tests
 			Assert.Null(Ui.Open<DnldAvailableMnemonicsForm>());
 			Assert.Equal(new[] { "ERMAIN", "WARD3" }, CartRows(carts));
 			Assert.Equal(-1, StockListMgr.Instance.Inventories[0].StockItems[0].QuantityOnHand);
+
+			// A schedule stock take holds its schedules' lists alone
+			carts.Close();
+			Assert.Equal(new[] { "ERMAIN", "ERTRAUMA", "WARD3" }, CartRows(Schedule(main)));
 			Assert.Empty(Ui.Messages);
 			Assert.Empty(Ui.Errors);
 		}
@@ -127,7 +136,7 @@ namespace StockTaker.Tests
 		/// Between the program and the stand-in: answers the named operations itself (with a
 		/// response element given as XML), passes every other request on to the stand-in.
 		/// </summary>
-		sealed class AnsweringProxy : IDisposable
+		internal sealed class AnsweringProxy : IDisposable
 		{
 			readonly HttpListener m_Listener = new HttpListener();
 			readonly string m_Target;

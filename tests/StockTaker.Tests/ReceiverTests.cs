@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -189,6 +190,26 @@ namespace StockTaker.Tests
 			Assert.Equal(3, Table("DeptPO").Rows.Count);
 			Assert.Equal(8, Table("LineItem").Rows.Count);
 			Assert.Equal(new[] { Text("VwPoFrmIncompleteDels") }, Ui.Messages);
+			Assert.Empty(Ui.Errors);
+		}
+
+		[Fact]
+		public void NprFilesNotReadAndNotRemovedAreListedUnderTheirHeadings()
+		{
+			string line = File.ReadAllLines(Path.Combine(WebService.RepoDir, "stubs", "WebService", "Data", "F001", "NPR", "NPR0001.txt"))[0];
+			string answer = "<DownloadNPRsResponse xmlns=\"StockTakerWebServices\"><DownloadNPRsResult><string>" + line + "</string></DownloadNPRsResult>"
+				+ "<invalidNPRNames><string>NPR0003.txt</string></invalidNPRNames><undeletedNPRs><string>NPR0001.txt</string></undeletedNPRs></DownloadNPRsResponse>";
+			using (DownloadTests.AnsweringProxy proxy = new DownloadTests.AnsweringProxy(m_Ws.Url, new Dictionary<string, string> { { "DownloadNPRs", answer } }))
+			{
+				Fresh();
+				TestEnv.LoadIni(proxy.Url);
+				UploadDownloadForm hub = SignIn();
+				Ui.Click(hub, "cmdDownloadNPR");
+				DownloadNPRsForm download = Ui.WaitFor<DownloadNPRsForm>();
+				Ui.Until(() => Ui.Ctl(download, "cmdContinue").Visible);
+				Assert.Equal(new[] { Text("DlNPRsFrmFilesFailedProcessing"), "- NPR0003.txt", "These NPR files were downloaded but could not be removed from the server:", "- NPR0001.txt" },
+					Ui.Ctl(download, "txtDialog").Text.Split(new[] { "\r\n" }, StringSplitOptions.None));
+			}
 			Assert.Empty(Ui.Errors);
 		}
 

@@ -153,6 +153,31 @@ namespace StockTaker.Tests
 			Assert.Empty(Ui.Errors);
 		}
 
+		/// <summary>The Dolphin's trigger pressed and let go on the form: the Print key of this machine's keyboard (X11) arrives as PrintScreen.</summary>
+		static void Trigger(Form form)
+		{
+			typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
+			typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
+		}
+
+		/// <summary>The stock lists' scanner is made anew when a list's items close; the one let go no longer answers the trigger.</summary>
+		[Fact]
+		public void DolphinTriggerOpensAScannedListAfterAnotherListsItemsClosed()
+		{
+			Environment.SetEnvironmentVariable("STOCKTAKER_OEMINFO", "Honeywell Dolphin 99EX");
+			TestEnv.LoadIni(m_Ws.Url);
+			SelectCartForm cart = CountTests.Download("EMERG.dat", "ERCART1", 0, "ERCART2", 320);
+			Ui.Click(cart, "cmdSelect");
+			Ui.WaitFor<SelectItemForm>().Close();
+			Ui.Pump(200);
+			Scan("ERTRAUMA");
+			Ui.Pump(200);
+			Trigger(cart);
+			Ui.Until(() => Ui.Open<SelectItemForm>() != null);
+			Assert.Equal("ERTRAUMA", Ui.Ctl(Ui.Open<SelectItemForm>(), "lblStockList").Text);
+			Assert.Empty(Ui.Errors);
+		}
+
 		/// <summary>On a Dolphin the scan is read while its trigger, the Print key, is down.</summary>
 		[Theory]
 		[InlineData("Intermec CN3")]
@@ -170,9 +195,7 @@ namespace StockTaker.Tests
 			{
 				Ui.Pump(200);
 				Assert.Equal("", Ui.Ctl(form, "patientIDTextBox").Text);
-				// the Print key of this machine's keyboard (X11) arrives as PrintScreen
-				typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
-				typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
+				Trigger(form);
 			}
 			Ui.Until(() => Ui.Ctl(form, "patientIDTextBox").Text == "P0012345");
 			Assert.Empty(Ui.Messages);

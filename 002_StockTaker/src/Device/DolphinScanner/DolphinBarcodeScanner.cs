@@ -91,6 +91,8 @@ namespace StockTaker.Device.DolphinScanner
 
         public override void Terminate()
         {
+            if (this.form != null)
+                this.Stop(this.form);
             if (this.oDecodeAssembly != null)
             {
                 this.oDecodeAssembly.Dispose();
