@@ -30,6 +30,12 @@ namespace StockTaker
 		#region Windows Form Designer generated code
 		protected override void Dispose( bool disposing )
 		{
+			if (disposing)
+			{
+				if (m_Graphic != null) m_Graphic.Dispose();
+				if (m_bmpAnim != null) m_bmpAnim.Dispose();
+				m_Attr.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
@@ -183,6 +189,7 @@ namespace StockTaker
 				MessageBox.Show(ResMgr.Instance.GetString("DlAvMnFrmFormLoadError") +
 								exc.Message, "Form Load Failure", MessageBoxButtons.OK,
 								MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				Close();
 			}
 		}
 

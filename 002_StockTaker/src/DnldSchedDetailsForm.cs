@@ -97,6 +97,18 @@ namespace StockTaker
 
 		protected override void Dispose( bool disposing )
 		{
+			if (disposing)
+			{
+				// Stop the animation before its drawing objects go
+				lock(this)
+				{
+					if (m_AniTimer != null) m_AniTimer.Dispose();
+					m_AniTimer = null;
+					if (m_Graphic != null) m_Graphic.Dispose();
+					if (m_bmpAnim != null) m_bmpAnim.Dispose();
+					m_Attr.Dispose();
+				}
+			}
 			base.Dispose( disposing );
 		}
 
@@ -183,11 +195,13 @@ namespace StockTaker
 						// Turn off the timer flag.
 						tmrLoadTimer.Enabled = false;
 
-						// Clear the drawing.
-						m_Graphic.Clear(Color.White);
-		
-						// Stop the animations
-						m_AniTimer.Dispose();
+						// Clear the drawing and stop the animations, while no frame is drawn
+						lock(this)
+						{
+							m_Graphic.Clear(Color.White);
+							m_AniTimer.Dispose();
+							m_AniTimer = null;
+						}
 			
 						// Clearing the shared result makes later ticks and Cancel clicks ignore
 						// the finished call.
@@ -251,6 +265,9 @@ namespace StockTaker
 			Monitor.Enter(this);
 			try
 			{
+				// A frame still due when the animation was stopped is not drawn
+				if (m_AniTimer == null)
+					return;
 				// Cycles the frame index 0, 1, 2, 3, then back to 0.
 				m_CurAnimCell += 1;
 				if (m_CurAnimCell >= k_NumAnimationCells)

@@ -104,6 +104,18 @@ namespace StockTaker
 
         protected override void Dispose( bool disposing )
         {
+            if (disposing)
+            {
+                // Stop the animation before its drawing objects go
+                lock(this)
+                {
+                    if (m_AniTimer != null) m_AniTimer.Dispose();
+                    m_AniTimer = null;
+                    if (m_Graphic != null) m_Graphic.Dispose();
+                    if (m_bmpAnim != null) m_bmpAnim.Dispose();
+                    m_Attr.Dispose();
+                }
+            }
             base.Dispose( disposing );            
         }
         #endregion

@@ -46,20 +46,29 @@ namespace StockTaker
                 return;
             }
 
-            m_CurAnimCell++;
-
-            if (m_CurAnimCell >= k_NumAnimationCells)
+            lock (this)
             {
-                m_CurAnimCell = 0;
-            }
+                // A frame still due when the animation was stopped is not drawn
+                if (m_AniTimer == null)
+                {
+                    return;
+                }
 
-            m_Graphic.Clear(Color.White);
-            m_Graphic.DrawImage(m_bmpAnim, m_AnimPos,
-                               m_CurAnimCell * m_bmpAnim.Width / k_NumAnimationCells, 
-                               0,
-                               m_bmpAnim.Width / k_NumAnimationCells, 
-                               m_bmpAnim.Height,
-                               GraphicsUnit.Pixel, m_Attr);
+                m_CurAnimCell++;
+
+                if (m_CurAnimCell >= k_NumAnimationCells)
+                {
+                    m_CurAnimCell = 0;
+                }
+
+                m_Graphic.Clear(Color.White);
+                m_Graphic.DrawImage(m_bmpAnim, m_AnimPos,
+                                   m_CurAnimCell * m_bmpAnim.Width / k_NumAnimationCells, 
+                                   0,
+                                   m_bmpAnim.Width / k_NumAnimationCells, 
+                                   m_bmpAnim.Height,
+                                   GraphicsUnit.Pixel, m_Attr);
+            }
         }
 
         #endregion
@@ -93,6 +102,7 @@ namespace StockTaker
                 }
                 tmrWebMethMonitor.Enabled = false;
                 MessageBox.Show(ResMgr.Instance.GetString("DlNPRsFrmLoadErr") + ex.Message, "Form Load Failure", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+                this.Close();
             }
         }
 
@@ -145,6 +155,11 @@ namespace StockTaker
 
                         if (StockListMgr.Instance.WebMethCanceled == true)
                         {
+                            if (m_AniTimer != null)
+                            {
+                                m_AniTimer.Dispose();
+                                m_AniTimer = null;
+                            }
                             this.Close();
                         }
                         else

@@ -80,6 +80,18 @@ namespace StockTaker
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
+			if (disposing)
+			{
+				// Stop the animation before its drawing objects go
+				lock(this)
+				{
+					if (m_AniTimer != null) m_AniTimer.Dispose();
+					m_AniTimer = null;
+					if (m_Graphic != null) m_Graphic.Dispose();
+					if (m_bmpAnim != null) m_bmpAnim.Dispose();
+					m_Attr.Dispose();
+				}
+			}
 			base.Dispose( disposing );
 		}
 
@@ -145,8 +157,12 @@ namespace StockTaker
                     StockListMgr.Instance.WebMethMutex.WaitOne();
 
                     this.tmrLoadTimer.Enabled = false;
-                    m_Graphic.Clear(Color.White);
-                    m_AniTimer.Dispose();
+                    lock(this)
+                    {
+                        m_Graphic.Clear(Color.White);
+                        m_AniTimer.Dispose();
+                        m_AniTimer = null;
+                    }
                     StockListMgr.Instance.AscynResult = null;
 
                     if (!StockListMgr.Instance.WebMethSuccess)
@@ -193,6 +209,9 @@ namespace StockTaker
 
             lock(this)
             {
+                // A frame still due when the animation was stopped is not drawn
+                if (m_AniTimer == null)
+                    return;
                 m_CurAnimCell++;
                 if(m_CurAnimCell >= k_NumAnimationCells)
                     m_CurAnimCell = 0;

@@ -446,6 +446,7 @@ namespace StockTaker
 			int totalRecNo = 0;
 			int totalFileRecs = 0 ;
 			int totalInvRecs = 0;
+			long oldLength = 0;
             
 			try
 			{
@@ -457,6 +458,7 @@ namespace StockTaker
 				{
 					// the file exists so read the number stored in it
 					// and write the information to append
+					oldLength = new FileInfo( filePath ).Length;
 					sr = new StreamReader( filePath );
 
 					// skip the file name line
@@ -603,8 +605,14 @@ namespace StockTaker
 					sw = null;
 				}
 
-				// Delete file
-				File.Delete( filePath );
+				// Delete a new file; an existing one loses only the batch being appended
+				if ( oldLength > 0 )
+				{
+					using ( FileStream fsOld = new FileStream( filePath, FileMode.Open, FileAccess.Write ) )
+						fsOld.SetLength( oldLength );
+				}
+				else
+					File.Delete( filePath );
 
 				// Reset Inventory
 				StockListMgr.Instance.Reset();

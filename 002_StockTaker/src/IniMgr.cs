@@ -312,7 +312,7 @@ namespace StockTaker
                 // next append and remaining non-set values
                 foreach (KeyValuePair<string, string> setting in settings)
                 {
-                    resultLines.AppendLine(setting.Key + StockTakerIni.INI_DELIMITER + setting.Value);
+                    resultLines.AppendLine(setting.Key + StockTakerIni.INI_DELIMITER + SaveSetting(setting.Key, setting.Value, false));
                 }
             }
 

@@ -59,6 +59,8 @@ namespace StockTaker
         #region Dispose
         protected override void Dispose( bool disposing )
         {
+            if (disposing && components != null)
+                components.Dispose();
             base.Dispose( disposing );
         }
         #endregion

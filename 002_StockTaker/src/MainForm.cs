@@ -143,10 +143,13 @@ namespace StockTaker
 		/// <summary>
 		/// Main routine for initializing StockTaker and starting the default component
 		/// </summary>
+		// Held for as long as the program runs, so that the collector does not let it go
+		private static OpenNETCF.Threading.NamedMutex s_AppMutex;
+
 		static void Main()
 		{
 			bool fFirstInstance;
-            new OpenNETCF.Threading.NamedMutex(false, "StockTakerApp", out fFirstInstance);
+            s_AppMutex = new OpenNETCF.Threading.NamedMutex(false, "StockTakerApp", out fFirstInstance);
 
 			/*
 			 * If another instance of the application already exists, exit.
@@ -915,9 +918,9 @@ namespace StockTaker
                     StreamReader sr = null;
                     sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + "\\Incomplete.txt");
                     szLine = sr.ReadLine();
+                    sr.Close();
                     arrSzLine = szLine.Split("\t".ToCharArray());
                     StockListMgr.Instance.TransType = (TransactionType)Convert.ToInt32(arrSzLine[1]);
-                    sr.Close();
 
                     this.PrepareToContinueStockTake();
                 }
@@ -1057,9 +1060,9 @@ namespace StockTaker
 					StreamReader sr = null;
 					sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + "\\Incomplete.txt");
 					szLine = sr.ReadLine();
+					sr.Close();
 					arrSzLine = szLine.Split("\t".ToCharArray());
 					StockListMgr.Instance.TransType = (TransactionType)Convert.ToInt32(arrSzLine[1]);
-					sr.Close();
 					this.PrepareToContinueStockTake();
 				}
 				else
@@ -1124,6 +1127,7 @@ namespace StockTaker
             {
                 AuthForm objAuthForm = new AuthForm(string.Empty);
                 dialogResult = objAuthForm.ShowDialog();
+                objAuthForm.Dispose();
                 if (dialogResult == DialogResult.OK)
                 {
                     Close();
@@ -1167,8 +1171,9 @@ namespace StockTaker
                 else if (File.Exists(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName))
                 {
                     StreamReader sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName);
-                    StockListMgr.Instance.TransType = (TransactionType)Convert.ToInt32(sr.ReadLine().Split("\t".ToCharArray())[1]);
+                    string szLine = sr.ReadLine();
                     sr.Close();
+                    StockListMgr.Instance.TransType = (TransactionType)Convert.ToInt32(szLine.Split("\t".ToCharArray())[1]);
                     this.PrepareToContinueStockTake();
                 }
                 else //Ok To Proceed with setting up Health Facility
@@ -1196,8 +1201,16 @@ namespace StockTaker
         {
             SettingsForm objSettings = new SettingsForm(string.Empty, false);
             objSettings.ShowDialog();
-            this.ApplicationInitialisation();
-
+            objSettings.Dispose();
+            try
+            {
+                this.ApplicationInitialisation();
+            }
+            catch
+            {
+                MessageBox.Show(ResMgr.Instance.GetString("MainFrmKisokSetupErr"), "Setup Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+            }
         }
 
         private void cboTransaction_SelectedIndexChanged(object sender, System.EventArgs e)

@@ -270,7 +270,7 @@ namespace StockTaker
 			}
 
 			// Set the properties
-			StockListMgr.Instance.PatientID = this.patientIDTextBox.Text;
+			StockListMgr.Instance.PatientID = patientID;
 			StockListMgr.Instance.supplyInventory = this.fromInventoryComboBox.Text;
 			
 			// Now go to the Transaction Complete Window

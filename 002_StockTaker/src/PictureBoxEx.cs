@@ -35,6 +35,8 @@ namespace StockTaker
 		[System.Runtime.InteropServices.DllImport("coredll.dll")]
 		public static extern IntPtr GetDC(IntPtr hWnd);
 		[System.Runtime.InteropServices.DllImport("coredll.dll")]
+		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+		[System.Runtime.InteropServices.DllImport("coredll.dll")]
 		public static extern IntPtr CreateDIBSection(IntPtr hdc, byte[] hdr, 
 			uint colors, ref IntPtr pBits, IntPtr hFile, uint offset);
 		[System.Runtime.InteropServices.DllImport("coredll.dll")]
@@ -124,13 +126,13 @@ namespace StockTaker
 			OpenNETCF.Win32.Win32Window.SendMessage(GetHwnd(), WM_PAINT, 0, 0);
 
 			BitBlt(dc, 0, 0, bmp.Width, bmp.Height, hdc, 0, 0, SRCCOPY);
-			var res = new byte[bitsSize + 8];
+			var res = new byte[bitsSize];
 			System.Runtime.InteropServices.Marshal.Copy(pBits, res, 0, res.Length);
 
 			SelectObject(dc, hOld);
 			DeleteObject(sigBmp);
-			DeleteObject(dc);
-			DeleteObject(hdc);
+			DeleteDC(dc);
+			ReleaseDC(GetHwnd(), hdc);
 			return res;
 		}
 		/// <summary>

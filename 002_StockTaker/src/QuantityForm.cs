@@ -581,6 +581,9 @@ namespace StockTaker
 					if (txtQuantity.Text.Length > 0)
 					{
 						txtQuantity.Text = txtQuantity.Text.Substring(0, txtQuantity.Text.Length-1);
+						// the operand being typed after an operator follows the digits shown
+						if (m_Operator != (char)0 && m_Operator != '=' && m_TempVal != -1)
+							m_TempVal = txtQuantity.Text.Length > 0 ? Convert.ToInt32(txtQuantity.Text) : -1;
 					}
 					break;
 				default:

@@ -393,7 +393,16 @@ namespace StockTaker
         {
             SettingsForm objSettings = new SettingsForm(string.Empty, false);
             objSettings.ShowDialog();
-            this.ApplicationInitialisation();
+            objSettings.Dispose();
+            try
+            {
+                this.ApplicationInitialisation();
+            }
+            catch
+            {
+                MessageBox.Show(ResMgr.Instance.GetString("MainFrmKisokSetupErr"), "Setup Error", MessageBoxButtons.OK,
+                                MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+            }
         }
 
         private void mnuItmHf_Click(object sender, System.EventArgs e)
@@ -422,6 +431,7 @@ namespace StockTaker
                 AuthForm authForm = new AuthForm(string.Empty);
 
                 dialogResult = authForm.ShowDialog();
+                authForm.Dispose();
     
                 if (dialogResult == DialogResult.OK)
                 {

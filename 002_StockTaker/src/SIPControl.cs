@@ -111,6 +111,8 @@ namespace StockTaker
         {
             if (this.Width > 0 && this.Height > 0)
             {
+                if (gxOff != null) gxOff.Dispose();
+                if (bmpOff != null) bmpOff.Dispose();
                 bmpOff = new Bitmap(this.Width, this.Height);
                 gxOff = Graphics.FromImage(bmpOff);
             }

@@ -320,7 +320,8 @@ namespace StockTaker
 						this.lvwCarts.Items[--itemIndex].Selected = true;
 					}
 					
-					this.lvwCarts.EnsureVisible(itemIndex);
+					if (this.lvwCarts.Items.Count > 0)
+						this.lvwCarts.EnsureVisible(itemIndex);
 
 					break;
 
@@ -330,7 +331,8 @@ namespace StockTaker
 						this.lvwCarts.Items[++itemIndex].Selected = true;
 					}
 					
-					this.lvwCarts.EnsureVisible(itemIndex);
+					if (this.lvwCarts.Items.Count > 0)
+						this.lvwCarts.EnsureVisible(itemIndex);
 
 					break;
 

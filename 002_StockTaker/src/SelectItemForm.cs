@@ -258,6 +258,8 @@ namespace StockTaker
 
 		protected override void Dispose(bool disposing)
         {
+			if (disposing && components != null)
+				components.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -545,6 +547,8 @@ namespace StockTaker
 
 		private void lvwStockItems_ItemActivate(object sender, System.EventArgs e)
 		{
+			if (lvwStockItems.SelectedIndices.Count == 0)
+				return;
 			m_ListIndex = lvwStockItems.SelectedIndices[0];
             NewQuantityForm();
 		}
@@ -756,12 +760,16 @@ namespace StockTaker
             switch (e.KeyCode)
             {
                 case System.Windows.Forms.Keys.Up:
+                    if (this.lvwStockItems.Items.Count == 0)
+                        break;
                     if (this.m_ListIndex > 0)
                         this.m_ListIndex--;
                     this.lvwStockItems.Items[this.m_ListIndex].Selected = true;
                     this.lvwStockItems.EnsureVisible(this.m_ListIndex);
                     break;
                 case System.Windows.Forms.Keys.Down:
+                    if (this.lvwStockItems.Items.Count == 0)
+                        break;
                     if (this.m_ListIndex + 1 < this.lvwStockItems.Items.Count)
                         this.m_ListIndex++;
                     this.lvwStockItems.Items[this.m_ListIndex].Selected = true;

@@ -399,6 +399,7 @@ namespace StockTaker
             
             AuthForm fAuth = new AuthForm(m_szErr);
             dlgRes = fAuth.ShowDialog();
+            fAuth.Dispose();
             if (dlgRes != DialogResult.OK)
             {
                 // no authentication carry on and close, once the form has been shown

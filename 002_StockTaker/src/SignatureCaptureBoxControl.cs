@@ -148,15 +148,20 @@ public class SignatureCaptureBoxControl : Control
 			BackGroundImage.Height != this.Height)
 		{
 			LoadBackgroundImage();
+			// the lines drawn so far stay on the new image
+			DrawSignature();
 		}
 	}
 
 	private void LoadBackgroundImage()
 	{
+		if (GraphicsHandle != null) GraphicsHandle.Dispose();
+		if (BackGroundImage != null) BackGroundImage.Dispose();
 		BackGroundImage = new Bitmap(this.Width, this.Height);
 		GraphicsHandle = Graphics.FromImage(BackGroundImage);
 
-		GraphicsHandle.FillRectangle(new SolidBrush(Color.White), 0, 0, this.Width, this.Height);
+		using (SolidBrush brush = new SolidBrush(Color.White))
+			GraphicsHandle.FillRectangle(brush, 0, 0, this.Width, this.Height);
 	}
 
 }

@@ -198,7 +198,7 @@ namespace StockTaker
 			base.OnPaint(e);
 			// DrawRectangle covers x through x+width, so starting one pixel out and adding one to
 			// the size puts the outline just outside the panel on all four sides.
-			e.Graphics.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), pnlSignature.Left - 1, pnlSignature.Top - 1, pnlSignature.Width + 1, pnlSignature.Height + 1);
+			e.Graphics.DrawRectangle(System.Drawing.Pens.Black, pnlSignature.Left - 1, pnlSignature.Top - 1, pnlSignature.Width + 1, pnlSignature.Height + 1);
 
 		}
 

@@ -565,19 +565,19 @@ namespace StockTaker
 			catch ( ArgumentException ae )
 			{
 				STLogger.LogException( ae );
-				m_DaySchedsAvailable.Clear();
+				m_HfIdDescPairs.Clear();
 				m_fWebMethodSuccess = false;
 				ErrorHandler.Instance.ErrorMessage = ae.Message;
 			}
 			catch ( System.Web.Services.Protocols.SoapException se )
 			{
-				m_DaySchedsAvailable.Clear();
+				m_HfIdDescPairs.Clear();
 				m_fWebMethodSuccess = false;
 				SoapExceptionErrHandling( se );
 			}
 			catch ( System.Net.WebException we )
 			{
-				m_DaySchedsAvailable.Clear();
+				m_HfIdDescPairs.Clear();
 				m_fWebMethodSuccess = false;
 				if ( we.Status == System.Net.WebExceptionStatus.RequestCanceled )
 				{
@@ -591,7 +591,7 @@ namespace StockTaker
 			catch ( Exception e )
 			{
 				STLogger.LogException( e );
-				m_DaySchedsAvailable.Clear();
+				m_HfIdDescPairs.Clear();
 				m_fWebMethodSuccess = false;
 				ErrorHandler.Instance.ErrorMessage = e.Message;
 			}

@@ -496,6 +496,7 @@ namespace StockTaker
             {
                 tmrLoadTimer.Enabled = false;
                 MessageBox.Show(ResMgr.Instance.GetString("DlSchdFrmDwldInitError") + ex.Message, "Download Failure", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+                this.Close();
             }
         }
 
@@ -623,8 +624,10 @@ namespace StockTaker
                     if (userResponse == DialogResult.Yes)
                     {
                         Thread.Sleep(100);
-                        StockListMgr.Instance.WebMethMutex.WaitOne();
+                        Mutex webMethMutex = StockListMgr.Instance.WebMethMutex;
+                        webMethMutex.WaitOne();
                         StockListMgr.Instance.Reset();
+                        webMethMutex.ReleaseMutex();
                         this.Close();
                     }
                     else

@@ -67,6 +67,18 @@ namespace StockTaker
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				// Stop the animation before its drawing objects go
+				lock(this)
+				{
+					if (m_AniTimer != null) m_AniTimer.Dispose();
+					m_AniTimer = null;
+					if (m_Graphic != null) m_Graphic.Dispose();
+					if (m_bmpAnim != null) m_bmpAnim.Dispose();
+					m_Attr.Dispose();
+				}
+			}
 			base.Dispose(disposing);
 		}
 
@@ -204,12 +216,13 @@ namespace StockTaker
 					//Stop falling into this method
 					tmrWebMethMonitor.Enabled = false;
 
-					//Clear the graphic
-					m_Graphic.Clear(Color.White);
-
-					//Kill the timer
-					m_AniTimer.Dispose();
-					m_AniTimer = null;
+					//Clear the graphic and kill the timer, while no frame is drawn
+					lock(this)
+					{
+						m_Graphic.Clear(Color.White);
+						m_AniTimer.Dispose();
+						m_AniTimer = null;
+					}
 					
 					//Clear the async result
 					StockListMgr.Instance.AscynResult = null;
@@ -308,6 +321,9 @@ namespace StockTaker
 
 			lock(this)
 			{
+				// A frame still due when the animation was stopped is not drawn
+				if (m_AniTimer == null)
+					return;
 				m_CurAnimCell++;
 				if(m_CurAnimCell >= k_NumAnimationCells)
 				{

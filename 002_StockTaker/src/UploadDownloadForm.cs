@@ -180,7 +180,8 @@ namespace StockTaker
 			}
 			catch
 			{
-				StockListMgr.Instance.PurchaseOrders.RejectChanges();
+				if (StockListMgr.Instance.PurchaseOrders != null)
+					StockListMgr.Instance.PurchaseOrders.RejectChanges();
 				throw;
 			}
 			m_ActivateEventHandler = new EventHandler(UploadDownload_Activated);
@@ -363,6 +364,7 @@ namespace StockTaker
 				//Authenticate user
                 AuthForm authForm = new AuthForm(String.Empty);
 				res = authForm.ShowDialog();
+				authForm.Dispose();
 				if (res == DialogResult.OK)
 				{
 					// Delete PO rows

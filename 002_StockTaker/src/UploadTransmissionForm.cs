@@ -87,6 +87,19 @@ namespace StockTaker
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				// Stop the animation before its drawing objects go
+				lock(this)
+				{
+					if (m_AniTimer != null) m_AniTimer.Dispose();
+					m_AniTimer = null;
+					if (m_Graphic != null) m_Graphic.Dispose();
+					if (m_bmpAnim != null) m_bmpAnim.Dispose();
+					m_Attr.Dispose();
+				m_WebMethodMonitor.Dispose();
+				}
+			}
 			base.Dispose(disposing);
 		}
 
@@ -300,7 +313,8 @@ namespace StockTaker
 			{
 				if (m_AniTimer != null)
 				{
-					m_AniTimer.Change(Timeout.Infinite, 0);
+					m_AniTimer.Dispose();
+					m_AniTimer = null;
 				}
 				m_WebMethodMonitor.Enabled = false;
 				MessageBox.Show(ResMgr.Instance.GetString("UpldTrFrmUploadInitError") + ex.Message,
@@ -411,11 +425,13 @@ namespace StockTaker
 					//Stop falling into ths method and basically hang the program
 					m_WebMethodMonitor.Enabled = false;
 
-					//Clear the graphic
-					m_Graphic.Clear(System.Drawing.Color.White);
-
-					//Kill the timer, won't be needing it anymore
-					m_AniTimer.Change(Timeout.Infinite, Timeout.Infinite);
+					//Clear the graphic and kill the timer, while no frame is drawn
+					lock(this)
+					{
+						m_Graphic.Clear(System.Drawing.Color.White);
+						m_AniTimer.Dispose();
+						m_AniTimer = null;
+					}
 					
 					//Clear the async result
 					StockListMgr.Instance.AscynResult = null;
@@ -507,6 +523,9 @@ namespace StockTaker
 
 			lock(this)
 			{
+				// A frame still due when the animation was stopped is not drawn
+				if (m_AniTimer == null)
+					return;
 				m_CurAnimCell++;
 				if (m_CurAnimCell >= k_NumAnimationCells)
 				{

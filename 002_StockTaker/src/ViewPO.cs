@@ -238,6 +238,8 @@ namespace StockTaker
             
             try
             {
+                // The handler is held once, as m_ActivateHandler, so that it can be taken off
+                this.Activated -= this.m_ActivateHandler;
                 this.Activated += this.m_ActivateHandler;
                 
                 filter.Append("ISNULL (");

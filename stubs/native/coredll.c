@@ -315,3 +315,8 @@ int DeleteDC(void *hdc)
 {
     return DeleteObject(hdc) != NULL;
 }
+
+int ReleaseDC(void *hWnd, void *hDC)
+{
+    return DeleteObject(hDC) != NULL;
+}

@@ -84,6 +84,8 @@ namespace StockTaker.Device.DolphinScanner
             if (e.KeyCode == Keys.Print || e.KeyCode == Keys.PrintScreen)
             {
                 this.oDecodeAssembly.CancelScanBarcode();
+                // held once, whether or not the press let it go
+                (sender as Form).KeyDown -= new KeyEventHandler(StartScan);
                 (sender as Form).KeyDown += new KeyEventHandler(StartScan);
                 e.Handled = true;
             }
