@@ -169,6 +169,33 @@ namespace StockTaker.Tests
 		}
 
 		[Fact]
+		public void AKioskStartUpThatCannotBeSetAfterSettingsIsReported()
+		{
+			TestEnv.LoadIni(m_Ws.Url, "KioskMode~True");
+			foreach (Func<Form> open in new Func<Form>[] { () => new MainForm(), () => new ReceiverMain() })
+			{
+				Form screen = open();
+				screen.Show();
+				// A folder stands where the shortcut goes: it cannot be made again
+				File.Delete(Shortcut);
+				Directory.CreateDirectory(Shortcut);
+				try
+				{
+					Ui.OnShown<AuthForm>(auth => Ui.Click(auth, "cmdCancel"));
+					Ui.Get<MenuItem>(screen, "mnuItmSettings").PerformClick();
+				}
+				finally
+				{
+					Directory.Delete(Shortcut);
+				}
+				Assert.Equal(new[] { ResMgr.Instance.GetString("MainFrmKisokSetupErr") }, Ui.Messages);
+				Ui.Messages.Clear();
+				screen.Dispose();
+			}
+			Assert.Empty(Ui.Errors);
+		}
+
+		[Fact]
 		public void EachMainScreenOpensTheOtherOnlyWhenThatComponentIsLicensed()
 		{
 			TestEnv.LoadIni(m_Ws.Url);

@@ -256,6 +256,52 @@ namespace StockTaker.Tests
 			Assert.Empty(Directory.GetFiles(TestEnv.TractDir));
 		}
 
+		[Fact]
+		public void AFailedAppendKeepsTheBatchesAlreadyWritten()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			Inventory inv = new Inventory(new StockItemCollection(), "ERCART1", "ERMAIN");
+			inv.StockItems.Add(new StockItem { StockNumber = "100234501", QuantityOnHand = 3 });
+			StockListMgr.Instance.Inventories.Add(inv);
+			Assert.True(FileMgr.Instance.PrepareTransmission(TransactionType.ProcessCart), ErrorHandler.Instance.ErrorMessage);
+			string[] written = Transmission();
+
+			// FileMgr makes no records for Initialize: the second batch fails
+			StockListMgr.Instance.TransType = TransactionType.Initialize;
+			inv = new Inventory(new StockItemCollection(), "ERCART2", "ERTRAUMA");
+			inv.StockItems.Add(new StockItem { StockNumber = "100234610", QuantityOnHand = 2 });
+			StockListMgr.Instance.Inventories.Add(inv);
+			Assert.False(FileMgr.Instance.PrepareTransmission(TransactionType.Initialize));
+			Assert.Equal(written, Transmission());
+		}
+
+		static void Key(Form form, Keys key)
+		{
+			typeof(Control).GetMethod("OnKeyDown", Any).Invoke(form, new object[] { new KeyEventArgs(key) });
+		}
+
+		[Fact]
+		public void KeysOnAnEmptyOrUnselectedListDoNothing()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			SelectCartForm carts = new SelectCartForm();
+			carts.Show();
+			Key(carts, Keys.Up);
+			Key(carts, Keys.Down);
+			carts.Close();
+
+			Inventory inv = new Inventory(new StockItemCollection(), "ERCART1", "ERMAIN");
+			inv.StockItems.Add(new StockItem { StockNumber = "100234501" });
+			StockListMgr.Instance.Inventories.Add(inv);
+			SelectItemForm items = new SelectItemForm(0);
+			items.Show();
+			Ui.Get<ListView>(items, "lvwStockItems").SelectedItems.Clear();
+			Key(items, Keys.Return);
+			Application.DoEvents();
+			Assert.Null(Ui.Open<QuantityForm>());
+			Assert.Empty(Ui.Errors);
+		}
+
 		/// <summary>Each details form refuses what is missing or wrong with its own message and stays.</summary>
 		[Theory]
 		[InlineData(TransactionType.DepartmentIssue, "", "", "", "You must enter a MIS Department Number")]
@@ -314,11 +360,13 @@ namespace StockTaker.Tests
 			Assert.Empty(Ui.Errors);
 		}
 
-		/// <summary>Quantities: a seventh digit is not taken, a result over 6 digits is refused, QtyWarning (1000) warns.</summary>
+		/// <summary>Quantities: a seventh digit is not taken, a result over 6 digits is refused, QtyWarning (1000) warns,
+		/// a digit taken back from the second number of a sum is out of the sum.</summary>
 		[Theory]
 		[InlineData("9999999*10=", -1, "QtyFrmQuantityExceedsLimit")]
 		[InlineData("1000", 1000, "QtyFrmQunatityHighWarning")]
 		[InlineData("999", 999, null)]
+		[InlineData("5+12\b=", 6, null)]
 		public void QuantityLimits(string keys, int stored, string messageId)
 		{
 			TestEnv.LoadIni(m_Ws.Url);
@@ -327,7 +375,11 @@ namespace StockTaker.Tests
 			StockListMgr.Instance.Inventories.Add(inv);
 			QuantityForm qty = new QuantityForm(0, 0, (int)TransactionType.Physical);
 			qty.Show();
-			Tap(qty, "sipNumberPad", keys.Select(k => k.ToString()).ToArray());
+			foreach (char key in keys)
+				if (key == '\b') // the device's backspace key; the keypad has none
+					typeof(Control).GetMethod("OnKeyPress", Any).Invoke(qty, new object[] { new KeyPressEventArgs(key) });
+				else
+					Tap(qty, "sipNumberPad", key.ToString());
 			Ui.Click(qty, "cmdDone");
 			Assert.Equal(stored, inv.StockItems[0].QuantityOnHand);
 			Assert.Equal(messageId == null ? new string[0] : new[] { ResMgr.Instance.GetString(messageId) }, Ui.Messages);

@@ -104,6 +104,25 @@ namespace StockTaker.Tests
 		}
 
 		[Fact]
+		public void CancelWhileListsAreVerifiedLetsGoOfTheWebMethodMutex()
+		{
+			TestEnv.LoadIni(m_Ws.Url);
+			DnldScheduleForm download = new DnldScheduleForm(new long[] { 101 });
+			download.Show();
+			Ui.Until(() => Ui.Get<object>(download, "m_CurrentDownloadStage").ToString() == "VerifySchedule");
+			Mutex webMethMutex = StockListMgr.Instance.WebMethMutex;
+			Ui.Answers.Enqueue(DialogResult.Yes);
+			Ui.Click(download, "cmdCancel");
+			Assert.True(download.IsDisposed);
+			Assert.Equal(new[] { ResMgr.Instance.GetString("DlInvsFrmConfirmDnldCancelation") }, Ui.Messages);
+			bool free = false;
+			Thread other = new Thread(() => { free = webMethMutex.WaitOne(5000); if (free) webMethMutex.ReleaseMutex(); });
+			other.Start();
+			other.Join();
+			Assert.True(free);
+		}
+
+		[Fact]
 		public void ScannedListIsCheckedAndUnknownCodeRefused()
 		{
 			string scans = Path.GetTempFileName();

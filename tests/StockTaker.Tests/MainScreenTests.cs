@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using StockTaker;
@@ -80,6 +81,18 @@ namespace StockTaker.Tests
 			Assert.Null(Ui.Open<SelectNewFacilityForm>());
 			Assert.Contains("FacilityId~F001", File.ReadAllLines(TestEnv.IniFile));
 			main.Close();
+
+			// A malformed entry: the facilities read before it are not kept
+			using (DownloadTests.AnsweringProxy proxy = new DownloadTests.AnsweringProxy(m_Ws.Url, new Dictionary<string, string> { { "DownloadFacilityDetails",
+				"<DownloadFacilityDetailsResponse xmlns=\"StockTakerWebServices\"><DownloadFacilityDetailsResult><string>F001|Central Hospital</string><string>F002</string></DownloadFacilityDetailsResult></DownloadFacilityDetailsResponse>" } }))
+			{
+				TestEnv.LoadIni(proxy.Url);
+				new DnldFacilityDetailsForm().Show();
+				Ui.Until(() => Ui.Messages.Count == 1 && Ui.Open<DnldFacilityDetailsForm>() == null);
+			}
+			Assert.Equal(ResMgr.Instance.GetString("DlHfDetailsDnldErr") + ResMgr.Instance.GetString("StLtMgrHfDetailsErr"), Ui.Messages[0]);
+			Assert.Empty(StockListMgr.Instance.FacilityDetails);
+			Assert.Null(Ui.Open<SelectNewFacilityForm>());
 		}
 	}
 }
