@@ -4,7 +4,7 @@
  *   System.Threading.Mutex is shared between processes only with MONO_ENABLE_SHM, so the named
  *   mutex is an exclusive lock (fcntl, through FileStream.Lock) on the file /tmp/<name>.mutex
  *   (the temp folder, TMPDIR): it exists while a process holds that lock. Like an OS handle the
- *   program never closes (Main keeps no reference to it), the lock is held until the process ends.
+ *   program never closes (Main holds it in a static field), the lock is held until the process ends.
  * - Windows.Forms: two forms import the namespace and use nothing from it.
  * - Win32.Win32Window (GetCapture, SendMessage) and Win32.BitmapInfoHeader / BitmapFileHeader
  *   (the bitmap headers laid out as in a .bmp file), used by PictureBoxEx.
