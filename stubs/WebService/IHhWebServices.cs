@@ -1,6 +1,6 @@
 // Stand-in for the program's web service (HhWebServices, SOAP 1.1 document/literal wrapped, namespace
 // and SOAPAction prefix "StockTakerWebServices"), a server that can't be had. This is its contract:
-// the 13 operations with the names, parameter names and types that 002_StockTaker/src/HhWebServices.cs
+// the 13 operations with the names, parameter names and types that src/HhWebServices.cs
 // sends, so that the program's own proxy talks to this server unchanged.
 using System;
 using System.Data;
