@@ -292,7 +292,7 @@ namespace StockTaker
 		{
 			MainForm.MoveWindow(
 				MainForm.FindWindow("MS_SIPBUTTON", null),
-				204, 295, 36, 24);
+				MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
 			try
 			{
 				this.barcodeScanner = DeviceFacade.GetBarcodeScanner(this);
@@ -553,7 +553,7 @@ namespace StockTaker
 		private void AdditionalTransInfo_Activated(object sender, EventArgs e)
 		{
 			//make this form full screen
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 
 		#region Closing
@@ -637,7 +637,7 @@ namespace StockTaker
 		private void AdditionalTransInfoForm_Activated(object sender, System.EventArgs e)
 		{
 			//make this form full screen
-			MainForm.SHFullScreen(MainForm.FindWindow(null,this.Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null,this.Text), MainForm.HIDE_START);
 		}
 	}
 }

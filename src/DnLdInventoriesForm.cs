@@ -313,7 +313,7 @@ namespace StockTaker
         private void DnldInventoriesForm_Activated(object sender, System.EventArgs e)
         {
             //to fullscreen
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
 
         #endregion

@@ -220,7 +220,7 @@ namespace StockTaker
 
         private void DnLdScheduleResultsForm_Activated(object sender, EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
     }
 }

@@ -239,7 +239,7 @@ namespace StockTaker
 
 		private void DnldFacilityDetailsForm_Activated(object sender, System.EventArgs e)
 		{
-			MainForm.SHFullScreen(MainForm.FindWindow(null,this.Text),32);		
+			MainForm.SHFullScreen(MainForm.FindWindow(null,this.Text),MainForm.HIDE_START);		
 		}
 
 

@@ -312,7 +312,7 @@ namespace StockTaker
 		{
 			//Method to allow form to take up full screen, hiding the taskbar at the bottom
 
-			MainForm.SHFullScreen( MainForm.FindWindow(null, this.Text), 32);
+			MainForm.SHFullScreen( MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 
 		}
 		

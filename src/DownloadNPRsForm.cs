@@ -270,7 +270,7 @@ namespace StockTaker
 
         private void DownloadNPRsForm_Activated(object sender, EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
 
 

@@ -279,7 +279,7 @@ namespace StockTaker
 
                 // Finds the window with class name MS_SIPBUTTON and moves it to a fixed position
                 // and size on every load.
-                MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), 204, 295, 36, 24);
+                MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
             }
 
             catch (Exception oEx)
@@ -337,7 +337,7 @@ namespace StockTaker
         private void Login_Activated(object sender, System.EventArgs e)
         {
             //to fullscreen
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
 		
         /// <summary>
@@ -413,7 +413,7 @@ namespace StockTaker
 		private void LoginForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// Runs on every close, whichever button caused it, and turns off the soft input panel.
-			MainForm.SipShowIM(0);
+			MainForm.SipShowIM(MainForm.HIDE_SIP);
 		}
         #endregion
 

@@ -264,7 +264,7 @@ namespace StockTaker
 
 		public void NewItemForm_Load(object sender, System.EventArgs e)
 		{
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 			WindowState = System.Windows.Forms.FormWindowState.Maximized;
 
             try
@@ -302,7 +302,7 @@ namespace StockTaker
             }
 
             //position the SIP button closer to corner
-            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), 204, 295, 36, 24);
+            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
 
 		}
 		
@@ -417,7 +417,7 @@ namespace StockTaker
 
         private void NewItemForm_Activated(object sender, EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
 
         private void NewItemForm_Closing(object sender, CancelEventArgs e)

@@ -742,7 +742,7 @@ namespace StockTaker
 
 		private void QuantityForm_Activated(object sender, System.EventArgs e)
 		{
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text),0x00000020);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text),MainForm.HIDE_START);
 		}
 
 		private void QuantityForm_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

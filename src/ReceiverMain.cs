@@ -17,10 +17,10 @@ namespace StockTaker
         private const int k_TimerInterval = 500;
         private const int k_NumAnimationCells = 4;
         private const int k_MaxLength = 0xff;
-        public const int SIP_ICON_XTOP = 0x18;
-        public const int SIP_ICON_XBOTTOM = 0x24;
-        public const int SIP_ICON_YTOP = 0xcc;
-        public const int SIP_ICON_YBOTTOM = 0x127;
+        public const int SIP_ICON_XTOP = 24;
+        public const int SIP_ICON_XBOTTOM = 36;
+        public const int SIP_ICON_YTOP = 204;
+        public const int SIP_ICON_YBOTTOM = 295;
         private const int SHDB_SHOW = 1;
         private const int SHDB_HIDE = 2;
         private System.Windows.Forms.PictureBox pbxStockTakerLogo;
@@ -314,12 +314,12 @@ namespace StockTaker
                         }
                     }
 
-                    if (!CeRunAppAtEvent(appDir, 0))
+                    if (!CeRunAppAtEvent(appDir, MainForm.NOTIFICATION_EVENT_NONE))
                     {
                         throw new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr"));
                     }
 
-                    if (!CeRunAppAtEvent(appDir, 11))
+                    if (!CeRunAppAtEvent(appDir, MainForm.NOTIFICATION_EVENT_WAKEUP))
                     {
                         throw new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr"));
                     }
@@ -332,7 +332,7 @@ namespace StockTaker
                         System.IO.File.Delete(startupDir);
                     }
 
-                    if (!CeRunAppAtEvent(appDir, 0))
+                    if (!CeRunAppAtEvent(appDir, MainForm.NOTIFICATION_EVENT_NONE))
                     {
                         throw new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr"));
                     }

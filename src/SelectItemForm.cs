@@ -697,7 +697,7 @@ namespace StockTaker
 
 		private void SelectItemForm_Activated(object sender, System.EventArgs e)
 		{
-			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
 		}
 
 		private void SelectItemForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -440,7 +440,7 @@ namespace StockTaker
                 cboDefaultStart.Items.Add(ComponentType.NONE);
                 cboDefaultStart.SelectedIndex = 0;
             }
-            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), 204, 295, 36, 24);
+            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
 
             // populate oem details
             string sOemInfo = DeviceFacade.GetOemInfo();
@@ -586,7 +586,7 @@ namespace StockTaker
         private void SettingsForm_Activated(object sender, EventArgs e)
         {
             MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 
-                32);
+                MainForm.HIDE_START);
         }
     }
 }

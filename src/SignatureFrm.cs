@@ -205,7 +205,7 @@ namespace StockTaker
 		private void SignatureFrm_Activated(object sender, EventArgs e)
 		{
 			
-			MainForm.SHFullScreen( MainForm.FindWindow(null, this.Text), 32);
+			MainForm.SHFullScreen( MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 
 
 		}

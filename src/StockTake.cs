@@ -289,7 +289,7 @@ namespace StockTaker
         }
         private void SelectInventoryForm_Activated(object sender, System.EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
         private void SelectAllBtn_Click(object sender, System.EventArgs e)
         {
@@ -649,7 +649,7 @@ namespace StockTaker
 
         private void DnldScheduleForm_Activated(object sender, System.EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
         }
     }
 }

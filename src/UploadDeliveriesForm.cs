@@ -383,7 +383,7 @@ namespace StockTaker
 
         private void UploadUserForm_Activated(object sender, EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
         }
 
 		/// <summary>

@@ -224,9 +224,9 @@ namespace StockTaker
 			StringBuilder bldr = new StringBuilder();
 			DataRow[] dr = null;
 
-			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
 			MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), 0, 0, 0, 0); 				
-			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
 
 			try
 			{

@@ -552,7 +552,7 @@ namespace StockTaker
 
         private void UploadTransmissionForm_Activated(object sender, EventArgs e)
         {
-            MainForm.SHFullScreen(MainForm.FindWindow(null, Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
         }
 	}
 }

@@ -263,7 +263,7 @@ namespace StockTaker
 
 		private void UploadUserForm_Activated(object sender, System.EventArgs e)
 		{
-			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 		}
 	}
 }

@@ -493,7 +493,7 @@ namespace StockTaker
             DataRow[] forDept = null;
 			Row UserMessage = null;
 
-            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), 32);
+            MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);
 
             try
             {
