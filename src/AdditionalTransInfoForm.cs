@@ -31,7 +31,7 @@ namespace StockTaker
 		private SIPControl sipFull;
 		private System.Windows.Forms.Label hideCalc;
 		private System.Windows.Forms.TextBox txtMIS;
-		private bool calcFlag;
+		private bool calcCreated;
 		private System.Windows.Forms.ComboBox txtSupplyingInventory;
 		private System.Windows.Forms.ComboBox txtForInventory;
 		private System.Windows.Forms.Label labelSupplyingInventory;
@@ -189,7 +189,7 @@ namespace StockTaker
 			this.lblTransType.Text = StockListMgr.Instance.TransType.ToString();
 			this.hideCalc.Visible = false;
 
-			calcFlag = false;
+			calcCreated = false;
 
 			// setup for pc, inv adj
 			if(StockListMgr.Instance.TransType == TransactionType.DepartmentIssue || StockListMgr.Instance.TransType == TransactionType.DepartmentReturn)
@@ -375,7 +375,7 @@ namespace StockTaker
 		{
 			this.hideCalc.Visible = false;
 
-			if(!calcFlag)
+			if(!calcCreated)
 			{
 				//adjust sizes of calculator buttons to current device resolution
 				int resizeValue = 1;
@@ -402,7 +402,7 @@ namespace StockTaker
 				this.sipFull.ButtonClick += new ButtonClickEventHandler(sipFull_ButtonClick);
 
 				this.Controls.Add(this.sipFull);
-				calcFlag = true;
+				calcCreated = true;
 			}
 		}
 		/// <summary>

@@ -121,7 +121,7 @@ namespace StockTaker
 			this.Controls.Add(this.cmdContinue);
 			this.Name = "DnldAvailableMnemonicsForm";
 			this.Text = "StockTaker";
-			this.Load += new System.EventHandler(this.DnldSchedDetailsForm_Load);
+			this.Load += new System.EventHandler(this.DnldAvailableMnemonicsForm_Load);
 			this.Activated += new System.EventHandler(this.DnldAvailableMnemonicsForm_Activated);
 			((System.ComponentModel.ISupportInitialize)(this.cmdCancel)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.cmdContinue)).EndInit();
@@ -164,7 +164,7 @@ namespace StockTaker
 				m_bmpAnim.Width/k_NumAnimationCells, m_bmpAnim.Height, GraphicsUnit.Pixel, m_Attr);
 		}
 
-		private void DnldSchedDetailsForm_Load(object sender, System.EventArgs e)
+		private void DnldAvailableMnemonicsForm_Load(object sender, System.EventArgs e)
 		{
 			try 
 			{
@@ -262,8 +262,8 @@ namespace StockTaker
 							StockListMgr.Instance.InvalidFiles.Length > 0)
 						{
 							txtDialog.Text += ResMgr.Instance.GetString("DlAvMnFrmFilesFailedProcessing");
-							foreach (string id in StockListMgr.Instance.InvalidFiles)
-								txtDialog.Text += "\r\n- " + id;
+							foreach (string badFile in StockListMgr.Instance.InvalidFiles)
+								txtDialog.Text += "\r\n- " + badFile;
 							StockListMgr.Instance.InvalidFiles = null;
 
 							//Display a dialog to the user

@@ -68,7 +68,7 @@ namespace StockTaker
 			this.Controls.Add(this.lblDownloadingHfIds);
 			this.Name = "DnldFacilityDetailsForm";
 			this.Text = "StockTaker";
-			this.Load += new System.EventHandler(this.DnldSchedDetailsForm_Load);
+			this.Load += new System.EventHandler(this.DnldFacilityDetailsForm_Load);
 			this.Activated += new System.EventHandler(this.DnldFacilityDetailsForm_Activated);
 			((System.ComponentModel.ISupportInitialize)(this.cmdCancel)).EndInit();
 			this.ResumeLayout(false);
@@ -109,7 +109,7 @@ namespace StockTaker
 			
 			this.cmdCancel.UpdateButtonStyle();
 		}
-		private void DnldSchedDetailsForm_Load(object sender, System.EventArgs e)
+		private void DnldFacilityDetailsForm_Load(object sender, System.EventArgs e)
 		{
 			try
 			{

@@ -163,7 +163,7 @@ namespace StockTaker
 				tmrLoadTimer.Interval = k_TimerInterval;
 				tmrLoadTimer.Enabled = true;
 			}
-			catch (Exception evt)
+			catch (Exception ex)
 			{
 				const string dlSchExcMsg = "Download Failure";
 				// Null when the failure happened before the animation timer was created.
@@ -171,7 +171,7 @@ namespace StockTaker
 					m_AniTimer.Dispose();
 
 				tmrLoadTimer.Enabled = false;
-				MessageBox.Show(ResMgr.Instance.GetString("DlShDtFrmDwldError") + evt.Message, dlSchExcMsg, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				MessageBox.Show(ResMgr.Instance.GetString("DlShDtFrmDwldError") + ex.Message, dlSchExcMsg, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 				this.Close();
 			}
 		}

@@ -107,9 +107,9 @@ namespace StockTaker
 		private IntPtr GetHwnd()
 		{
 			base.Capture = true;
-			IntPtr rr = OpenNETCF.Win32.Win32Window.GetCapture();
+			IntPtr hWnd = OpenNETCF.Win32.Win32Window.GetCapture();
 			base.Capture = false;
-			return rr;
+			return hWnd;
 		}
 		public byte[] GetBits()
 		{
@@ -159,7 +159,7 @@ namespace StockTaker
 		};
 		public byte[] GetByteArray()
 		{
-			var bhe = new ArrayList();
+			var bytes = new ArrayList();
 			var bfh = new BitmapFileHeader();
 			var bih = GetInfoHeader();
 
@@ -168,11 +168,11 @@ namespace StockTaker
 			bfh.Type    = 0x4D42;
 			bfh.Size    = bih.Data.Length + bfh.Data.Length + k_Palet.Length + bitsSize; 
 			bfh.OffBits = 62;
-			bhe.AddRange(bfh.Data);
-			bhe.AddRange(bih.Data);
-			bhe.AddRange(k_Palet);
-			bhe.AddRange(GetBits());
-			return (byte[]) bhe.ToArray(typeof(byte));
+			bytes.AddRange(bfh.Data);
+			bytes.AddRange(bih.Data);
+			bytes.AddRange(k_Palet);
+			bytes.AddRange(GetBits());
+			return (byte[]) bytes.ToArray(typeof(byte));
 		}
 		/// <summary>
 		/// Writes the same layout as GetByteArray. FileMode.Create overwrites an existing file.
@@ -185,13 +185,13 @@ namespace StockTaker
 			bfh.Type    = 0x4D42;
 			bfh.Size    = bih.Data.Length + bfh.Data.Length + k_Palet.Length + bitsSize; 
 			bfh.OffBits = 62;
-			var bcv = GetBits();
+			var bits = GetBits();
 			using (var fs = new System.IO.FileStream(file, System.IO.FileMode.Create))
 			{
 				fs.Write(bfh.Data, 0, bfh.Data.Length);
 				fs.Write(bih.Data, 0, bih.Data.Length);
 				fs.Write(k_Palet , 0, k_Palet .Length);
-				fs.Write(bcv     , 0, bcv     .Length);
+				fs.Write(bits     , 0, bits     .Length);
 			}
 		}
 		#endregion

@@ -75,8 +75,8 @@ namespace StockTaker
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "ReceiverHelp";
 			this.Text = "StockReceiver";
-			this.Load += new System.EventHandler(this.HelpForm_Load);
-			this.Activated += new System.EventHandler(this.HelpForm_Activated);
+			this.Load += new System.EventHandler(this.ReceiverHelp_Load);
+			this.Activated += new System.EventHandler(this.ReceiverHelp_Activated);
 			((System.ComponentModel.ISupportInitialize)(this.cmdDone)).EndInit();
 			this.ResumeLayout(false);
 
@@ -109,7 +109,7 @@ namespace StockTaker
 		#endregion
 
 		#region Windows Handlers
-		private void HelpForm_Load(object sender, System.EventArgs e)
+		private void ReceiverHelp_Load(object sender, System.EventArgs e)
 		{
 		}
 
@@ -122,7 +122,7 @@ namespace StockTaker
 		/// Looks up the window by its title, StockReceiver, and hides the start icon each time the
 		/// form becomes active.
 		/// </summary>
-		private void HelpForm_Activated(object sender, System.EventArgs e)
+		private void ReceiverHelp_Activated(object sender, System.EventArgs e)
 		{
 			//don't let the user access the taskbar
 			MainForm.SHFullScreen(MainForm.FindWindow(null, this.Text), MainForm.HIDE_START);

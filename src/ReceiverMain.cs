@@ -186,7 +186,7 @@ namespace StockTaker
             this.cmdStart.TextDefault = "Start";
             this.cmdStart.TextLocation = new Point(-1, -1);
             this.cmdStart.VistaButtonInflate = new Size(-2, -2);
-            this.cmdStart.Click += new EventHandler(cmdViewCarts_Click);
+            this.cmdStart.Click += new EventHandler(cmdStart_Click);
             // 
             // ReceiverMain
             // 
@@ -204,7 +204,7 @@ namespace StockTaker
             this.Name = "ReceiverMain";
             this.Text = "StockReceiver";
             this.Deactivate += new System.EventHandler(this.ReceiverMain_Deactivate);
-            this.Load += new System.EventHandler(this.ReceiverMainForm_Load);
+            this.Load += new System.EventHandler(this.ReceiverMain_Load);
             this.Activated += new System.EventHandler(this.ReceiverMain_Activated);
             
             ((System.ComponentModel.ISupportInitialize)(this.cmdStart)).EndInit();
@@ -223,7 +223,7 @@ namespace StockTaker
             cmdStart.UpdateButtonStyle();
         }
 
-        private void ReceiverMainForm_Load(object sender, System.EventArgs e)
+        private void ReceiverMain_Load(object sender, System.EventArgs e)
         {
             string currentExeDir = string.Empty;
             string nprDir = string.Empty;
@@ -360,7 +360,7 @@ namespace StockTaker
             }
         }
 
-        private void cmdViewCarts_Click(object sender, System.EventArgs e)
+        private void cmdStart_Click(object sender, System.EventArgs e)
         {
             if (!NetworkMgr.Connected)
             {

@@ -23,13 +23,13 @@ namespace StockTaker
 
     public class SIPControl : Control
     {
-        ButtonClickEventHandler d;
+        ButtonClickEventHandler buttonClick;
         public event ButtonClickEventHandler ButtonClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { d += value; }
+            add { buttonClick += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { d -= value; }
+            remove { buttonClick -= value; }
         }
 
         Pen blackPen;
@@ -143,9 +143,9 @@ namespace StockTaker
         protected virtual void OnButtonClick(object sender, ButtonClickEventArgs e)
         {
             //Invoke delegates
-            if (d != null)
+            if (buttonClick != null)
             {
-                d(sender, e);
+                buttonClick(sender, e);
             }
         }
 

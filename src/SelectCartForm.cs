@@ -140,14 +140,14 @@ namespace StockTaker
 
             this.lblInstructions.Text = ResMgr.Instance.GetString("SlTrFrmReadyToPerformStockTake");
 
-            int w = 1;
+            int scale = 1;
             if (Width == 480)
             {
-                w = 2;
+                scale = 2;
             }
 
             this.lvwCarts.Columns.Add("Stock List ID", -2, HorizontalAlignment.Center);
-            this.lvwCarts.Columns[0].Width = 125 * w;
+            this.lvwCarts.Columns[0].Width = 125 * scale;
 
             this.lvwCarts.Columns.Add("Read", -2, HorizontalAlignment.Center);
 

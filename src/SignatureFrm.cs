@@ -24,7 +24,7 @@ namespace StockTaker
 		/// </summary>
 		private int m_DeptPoId;
 
-		private SignatureCaptureBoxControl picBoxEx;
+		private SignatureCaptureBoxControl sigCaptureBox;
 		private Label lblSign;
 		private StockTaker.Common.UI.STButton cmdSave;
 		private StockTaker.Common.UI.STButton cmdClear;
@@ -125,11 +125,11 @@ namespace StockTaker
 			cmdClear.UpdateButtonStyle();
 			cmdSave.UpdateButtonStyle();
 
-			picBoxEx = new SignatureCaptureBoxControl();
+			sigCaptureBox = new SignatureCaptureBoxControl();
 			// The capture control takes the hidden panel's bounds, so the panel only marks the
 			// area that OnPaint frames.
-			picBoxEx.Bounds = pnlSignature.Bounds;
-			this.Controls.Add(picBoxEx);
+			sigCaptureBox.Bounds = pnlSignature.Bounds;
+			this.Controls.Add(sigCaptureBox);
 
 			m_DeptPoId = deptPoId;
 		}
@@ -146,7 +146,7 @@ namespace StockTaker
 
 		private void cmdClear_Click(object sender, EventArgs e)
 		{
-			picBoxEx.Clear(true);
+			sigCaptureBox.Clear(true);
 		}
 
 		private void cmdSave_Click(object sender, EventArgs e)
@@ -157,7 +157,7 @@ namespace StockTaker
 			{
 				// With no signature the handler returns before the Close below, so the form stays
 				// open for another try.
-				if (!picBoxEx.SignatureExists())
+				if (!sigCaptureBox.SignatureExists())
 				{
 					MessageBox.Show(ResMgr.Instance.GetString("SigFrmNoSignature"));
 					return;
@@ -175,7 +175,7 @@ namespace StockTaker
 				DeptPORow["DP_UR_ID"] = StockListMgr.Instance.CurrentSRUser.UserId;
 				DeptPORow["DP_DelDate"] = DateTime.Today;
 				DeptPORow["DP_Status"] = true;
-				DeptPORow["DP_Signature"] = picBoxEx.GetByteArray();
+				DeptPORow["DP_Signature"] = sigCaptureBox.GetByteArray();
 
 				// accept changes
 				StockListMgr.Instance.PurchaseOrders.Tables["DeptPO"].AcceptChanges();

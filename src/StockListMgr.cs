@@ -1328,9 +1328,9 @@ namespace StockTaker
 
 		public bool ParseNPRDataSet()
 		{
-			DataRow[]		deptRow;
+			DataRow[]		deptPORows;
 			DataRow[]		curLine;
-			string[]		strLines;
+			string[]		strFields;
 			StringBuilder	strQuery = new StringBuilder();
 
 			try
@@ -1339,19 +1339,19 @@ namespace StockTaker
 				{
 					foreach ( string szData in m_NPRLineItems )
 					{
-						strLines = szData.Split(k_NPRDelimiter);
+						strFields = szData.Split(k_NPRDelimiter);
 
-						if (!m_dsPurchaseOrders.Tables["Department"].Rows.Contains( strLines[1] ))
+						if (!m_dsPurchaseOrders.Tables["Department"].Rows.Contains( strFields[(int)NprMgr.DeptIndexType.DeptIdIndex] ))
 						{
 							m_dsPurchaseOrders.Tables["Department"].Rows.Add(new object[2] 
 								{
-									strLines[1], strLines[2]
+									strFields[(int)NprMgr.DeptIndexType.DeptIdIndex], strFields[(int)NprMgr.DeptIndexType.DeptNameIndex]
 								});
 
-							deptRow  = new DataRow[1]{
+							deptPORows  = new DataRow[1]{
 														m_dsPurchaseOrders.Tables["DeptPO"].Rows.Add
 															(new object[3]{
-																			null, strLines[0], strLines[1]
+																			null, strFields[(int)NprMgr.DeptPOIndexType.POIdIndex], strFields[(int)NprMgr.DeptPOIndexType.DeptIdIndex]
 																		})
 													 };
 						}
@@ -1360,19 +1360,19 @@ namespace StockTaker
 							strQuery.Length = 0;
 							strQuery.Append("DP_PO_ID");
 							strQuery.Append(" = ");
-							strQuery.Append(strLines[0]);
+							strQuery.Append(strFields[(int)NprMgr.DeptPOIndexType.POIdIndex]);
 							strQuery.Append(" AND ");
 							strQuery.Append("DP_DT_ID");
 							strQuery.Append(" = ");
-							strQuery.Append(strLines[1]);
-							deptRow = m_dsPurchaseOrders.Tables["DeptPO"].Select(strQuery.ToString());
+							strQuery.Append(strFields[(int)NprMgr.DeptPOIndexType.DeptIdIndex]);
+							deptPORows = m_dsPurchaseOrders.Tables["DeptPO"].Select(strQuery.ToString());
 
-							if ( deptRow.Length == 0 ) // Same PO number but different department.
+							if ( deptPORows.Length == 0 ) // Same PO number but different department.
 							{
-								deptRow  = new DataRow[1]{
+								deptPORows  = new DataRow[1]{
 															m_dsPurchaseOrders.Tables["DeptPO"].Rows.Add
 																(new object[3]{
-																				null, strLines[0], strLines[1]
+																				null, strFields[(int)NprMgr.DeptPOIndexType.POIdIndex], strFields[(int)NprMgr.DeptPOIndexType.DeptIdIndex]
 																			})
 														 };
 							}
@@ -1381,15 +1381,15 @@ namespace StockTaker
 								strQuery.Length = 0;
 								strQuery.Append("LI_LineNo");
 								strQuery.Append(" = '");
-								strQuery.Append(strLines[8].Replace("'", "''"));
+								strQuery.Append(strFields[(int)NprMgr.LineItemIndexType.LineNoIndex].Replace("'", "''"));
 								strQuery.Append("' AND ");
 								strQuery.Append("LI_PO_ID");
 								strQuery.Append(" = '");
-								strQuery.Append(strLines[0].Replace("'", "''"));
+								strQuery.Append(strFields[(int)NprMgr.LineItemIndexType.POIdIndex].Replace("'", "''"));
 								strQuery.Append("' AND ");
 								strQuery.Append("LI_TxnUrn");
 								strQuery.Append(" = '");
-								strQuery.Append(strLines[9].Replace("'", "''"));
+								strQuery.Append(strFields[(int)NprMgr.LineItemIndexType.TxnUrnIndex].Replace("'", "''"));
 								strQuery.Append("'");
 								curLine = m_dsPurchaseOrders.Tables["LineItem"].Select(strQuery.ToString());
 								if ( curLine.Length > 0 )
@@ -1398,9 +1398,11 @@ namespace StockTaker
 						}
 						m_dsPurchaseOrders.Tables["LineItem"].Rows.Add(new object[9] 
 							 {
-								 strLines[8], strLines[9], strLines[0], strLines[4],
-								 strLines[3], strLines[6], strLines[5], strLines[7],
-								 (int)deptRow[0]["DP_ID"]
+								 strFields[(int)NprMgr.LineItemIndexType.LineNoIndex], strFields[(int)NprMgr.LineItemIndexType.TxnUrnIndex],
+								 strFields[(int)NprMgr.LineItemIndexType.POIdIndex], strFields[(int)NprMgr.LineItemIndexType.ItemNoIndex],
+								 strFields[(int)NprMgr.LineItemIndexType.ItemDescIndex], strFields[(int)NprMgr.LineItemIndexType.QuantityIndex],
+								 strFields[(int)NprMgr.LineItemIndexType.UnitIndex], strFields[(int)NprMgr.LineItemIndexType.VendCatNoIndex],
+								 (int)deptPORows[0]["DP_ID"]
 							 });
 
 					}

@@ -131,8 +131,8 @@ namespace StockTaker
 			this.Controls.Add(this.lblUploadDelData);
 			this.Name = "UploadDeliveriesForm";
 			this.Text = "StockReceiver";
-			this.Load += new System.EventHandler(this.UploadUserForm_Load);
-			this.Activated += new System.EventHandler(this.UploadUserForm_Activated);
+			this.Load += new System.EventHandler(this.UploadDeliveriesForm_Load);
+			this.Activated += new System.EventHandler(this.UploadDeliveriesForm_Activated);
 			((System.ComponentModel.ISupportInitialize)(this.cmdCancel)).EndInit();
 			this.ResumeLayout(false);
 		}
@@ -144,7 +144,7 @@ namespace StockTaker
 		/// <summary>
 		/// Page_Load
 		/// </summary>
-		private void UploadUserForm_Load(object sender, System.EventArgs e)
+		private void UploadDeliveriesForm_Load(object sender, System.EventArgs e)
 		{
             try
             {
@@ -164,8 +164,8 @@ namespace StockTaker
                 m_Graphic.Clip = new Region(m_AnimPos);
 
                 // start animation
-                TimerCallback h = new TimerCallback(Draw);
-                m_AniTimer = new System.Threading.Timer(h, null, k_TimerInterval, k_TimerInterval);
+                TimerCallback timerCb = new TimerCallback(Draw);
+                m_AniTimer = new System.Threading.Timer(timerCb, null, k_TimerInterval, k_TimerInterval);
                 //Kick off the load timer
                 tmrLoadTimer.Interval = k_TimerInterval;
                 tmrLoadTimer.Enabled = true;
@@ -381,7 +381,7 @@ namespace StockTaker
 
 		#endregion
 
-        private void UploadUserForm_Activated(object sender, EventArgs e)
+        private void UploadDeliveriesForm_Activated(object sender, EventArgs e)
         {
             MainForm.SHFullScreen(MainForm.FindWindow(null, Text), MainForm.HIDE_START);
         }

@@ -222,14 +222,14 @@ namespace StockTaker
             this.Controls.Add(this.cmdAccept);
             this.Name = "ViewPO";
             this.Text = "StockReceiver";
-            this.Load += new System.EventHandler(this.SelectDept_Load);
+            this.Load += new System.EventHandler(this.ViewPO_Load);
             this.Activated += new System.EventHandler(this.ViewPO_Activated);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.ViewPO_Closing);
             this.ResumeLayout(false);
 		}
 		#endregion
 
-		private void SelectDept_Load(object sender, System.EventArgs e)
+		private void ViewPO_Load(object sender, System.EventArgs e)
 		{
             System.Text.StringBuilder filter = new System.Text.StringBuilder();
             System.Text.StringBuilder filterDelvs = new System.Text.StringBuilder();

@@ -98,10 +98,10 @@ namespace StockTaker.Device
 
 		public static string GetOemInfo()
 		{
-			System.Text.StringBuilder test = new System.Text.StringBuilder(50);
-			SystemParametersInfo(SPI_GETOEMINFO, 50, test, 0); 
+			System.Text.StringBuilder oemInfo = new System.Text.StringBuilder(50);
+			SystemParametersInfo(SPI_GETOEMINFO, 50, oemInfo, 0); 
 			// The text ends at its terminating null, so an empty answer is an empty string.
-			return test.ToString();
+			return oemInfo.ToString();
 		}
 	}
 }

@@ -88,7 +88,7 @@ namespace StockTaker.Tests
 		/// <summary>A stroke drawn with the mouse in the signature box.</summary>
 		static void Sign(SignatureFrm form)
 		{
-			Control box = Ui.Ctl(form, "picBoxEx");
+			Control box = Ui.Ctl(form, "sigCaptureBox");
 			MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
 			MethodInfo move = typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic);
 			MethodInfo up = typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
