@@ -113,8 +113,8 @@ namespace StockTaker
 					DataColumn				deptPOIdCol = new DataColumn(DP_ID_COL, typeof(int));
 					deptPOTable.Columns.Add(deptPOIdCol);
 
-					DataColumn				deptPODeptIdCol = new DataColumn(DP_PO_ID_COL, typeof(String));
-					deptPOTable.Columns.Add(deptPODeptIdCol);
+					DataColumn				deptPOPoIdCol = new DataColumn(DP_PO_ID_COL, typeof(String));
+					deptPOTable.Columns.Add(deptPOPoIdCol);
 
 					DataColumn				deptIdCol = new DataColumn(DP_DEPT_ID_COL, typeof(String));
 					deptPOTable.Columns.Add(deptIdCol);
