@@ -617,7 +617,7 @@ namespace StockTaker
 			//INVENTORY REQ- use toggle variable to determine which tb to put scan data into
 			else if(StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq)
 			{
-				if (e.DecodeResults.pchMessage.ToString().Length > 0)
+				if (e.DecodeResults.pchMessage.Length > 0)
 				{
 					if(this.scanToggle == 0)
 					{

@@ -106,9 +106,7 @@ namespace StockTaker
 			// DnLdScheduleResultsForm
 			// 
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			System.Drawing.SizeF autoscaleSize;
-			autoscaleSize = new System.Drawing.SizeF(96F, 96F);
-			this.AutoScaleDimensions = autoscaleSize;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.ClientSize = new System.Drawing.Size(234, 288);
 			this.ControlBox = false;
 			this.Controls.Add(this.pnlOptions);

@@ -141,14 +141,7 @@ namespace StockTaker
 
 		private void tmrLoadTimer_Tick(object sender, System.EventArgs e)
         {
-            bool downloadComplete = StockListMgr.Instance.AscynResult != null;
-
-            if (downloadComplete) 
-            {
-                downloadComplete = StockListMgr.Instance.AscynResult.IsCompleted;
-            }
-
-            if (downloadComplete)
+            if (StockListMgr.Instance.AscynResult != null && StockListMgr.Instance.AscynResult.IsCompleted)
             {
                 try
                 {
@@ -217,7 +210,7 @@ namespace StockTaker
                     m_CurAnimCell = 0;
 
                 m_Graphic.Clear(Color.White);
-                m_Graphic.DrawImage(m_bmpAnim,new Rectangle(m_AnimPos.X, m_AnimPos.Y, m_AnimPos.Width, m_AnimPos.Height),
+                m_Graphic.DrawImage(m_bmpAnim,m_AnimPos,
                     m_CurAnimCell * m_bmpAnim.Width/k_NumAnimationCells,0,m_bmpAnim.Width/k_NumAnimationCells,m_bmpAnim.Height,
                     GraphicsUnit.Pixel,m_Attr);
             }

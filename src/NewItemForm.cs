@@ -196,9 +196,7 @@ namespace StockTaker
 			// NewItemForm
 			// 
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			System.Drawing.SizeF autoscaleSize;
-			autoscaleSize = new System.Drawing.SizeF(96F, 96F);
-			this.AutoScaleDimensions = autoscaleSize;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.ControlBox = false;
 			this.Controls.Add(this.lblStockNumReq);

@@ -87,7 +87,7 @@ namespace StockTaker
                 activeButton.Selected = true;
                 using (Graphics gx = CreateGraphics())
                 {
-                    DrawButton(activeButton.Text, gx, (activeButton as KeyButton).Bounds, Color.White, Color.Black);
+                    DrawButton(activeButton.Text, gx, activeButton.Bounds, Color.White, Color.Black);
                 }
             }
         }
@@ -100,7 +100,7 @@ namespace StockTaker
                 activeButton.Selected = false;
                 using (Graphics gx = CreateGraphics())
                 {
-                    DrawButton(activeButton.Text, gx, (activeButton as KeyButton).Bounds, ForeColor, BackColor);
+                    DrawButton(activeButton.Text, gx, activeButton.Bounds, ForeColor, BackColor);
                 }
             }
             if (activeButton != null)
@@ -212,7 +212,7 @@ namespace StockTaker
             Array.Copy(data, 0, tempData, 0, data.Length);
             tempData[data.Length] = text;
             data = null;
-            data = (string[])tempData;
+            data = tempData;
             buttons.Clear();
             InitButtons();
         }

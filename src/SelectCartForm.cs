@@ -264,9 +264,7 @@ namespace StockTaker
                   || StockListMgr.Instance.TransType == TransactionType.InventoryRestockReq
                   || StockListMgr.Instance.TransType == TransactionType.PatientIssue)
                 {
-                    DialogResult result = 0;
-
-                    result = MessageBox.Show(ResMgr.Instance.GetString("SelCrtFrmNoData"), "No Data Recorded"
+                    DialogResult result = MessageBox.Show(ResMgr.Instance.GetString("SelCrtFrmNoData"), "No Data Recorded"
 							 			    , MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2);
 
                     if (result == DialogResult.Yes)

@@ -614,7 +614,7 @@ namespace StockTaker
 
 		private void cmdDone_Click(object sender, System.EventArgs e)
 		{
-			DialogResult cancelResult = (DialogResult)(DialogResult.Yes);
+			DialogResult cancelResult = DialogResult.Yes;
 			bool valuesExist = false;
 			
 			if(StockListMgr.Instance.TransType == TransactionType.Physical)
@@ -725,7 +725,7 @@ namespace StockTaker
 
 		private void cmdBack_Click(object sender, System.EventArgs e)
 		{
-			DialogResult cancelResult = (DialogResult)(DialogResult.No);
+			DialogResult cancelResult = DialogResult.No;
 			cancelResult = MessageBox.Show(ResMgr.Instance.GetString("SelItemQuitFromItemList"),"Quit Transaction?",MessageBoxButtons.YesNo,MessageBoxIcon.Asterisk,MessageBoxDefaultButton.Button2);
 			
 			if(cancelResult == DialogResult.Yes)

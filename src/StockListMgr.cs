@@ -1433,12 +1433,10 @@ namespace StockTaker
 		private void SoapExceptionErrHandling( System.Web.Services.Protocols.SoapException se )
 		{
 			STLogger.LogException( se );
-			string	szErrMsg = "";
 			
 			if ( se.Code.Name == System.Web.Services.Protocols.SoapException.ClientFaultCode.Name )
 			{
-				szErrMsg = ResMgr.Instance.GetString("StLtMgrSoapClientErr");
-				ErrorHandler.Instance.ErrorMessage = szErrMsg;
+				ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("StLtMgrSoapClientErr");
 			}
 			else
 			{
@@ -1448,7 +1446,6 @@ namespace StockTaker
 
 		private void WebExceptionErrHandling( System.Net.WebException we )
 		{
-			StringBuilder	szErrMsg = new StringBuilder("");
 			string			szExceptnMsg = we.Message;
 			
 			STLogger.LogException( we );
@@ -1456,8 +1453,7 @@ namespace StockTaker
 			switch ( we.Status )
 			{
 				case System.Net.WebExceptionStatus.ConnectFailure:
-					szErrMsg.Append(ResMgr.Instance.GetString("StLtMgrWebServiceConnectFailed"));
-					ErrorHandler.Instance.ErrorMessage = szErrMsg.ToString();
+					ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("StLtMgrWebServiceConnectFailed");
 					break;
 				case System.Net.WebExceptionStatus.NameResolutionFailure:
 					ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("StLtMgrNameResFailed");
@@ -1465,13 +1461,11 @@ namespace StockTaker
 				case System.Net.WebExceptionStatus.ProtocolError:
 					if ( ( (System.Net.HttpWebResponse)we.Response ).StatusCode == System.Net.HttpStatusCode.NotFound )
 					{
-						szErrMsg.Append(ResMgr.Instance.GetString("StLtMgrWebServiceNotFound"));
-						ErrorHandler.Instance.ErrorMessage = szErrMsg.ToString();
+						ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("StLtMgrWebServiceNotFound");
 					}
 					else if ( ( (System.Net.HttpWebResponse)we.Response ).StatusCode == System.Net.HttpStatusCode.MethodNotAllowed )
 					{
-						szErrMsg.Append(ResMgr.Instance.GetString("StLtMgrReqNotAllowed"));
-						ErrorHandler.Instance.ErrorMessage = szErrMsg.ToString();
+						ErrorHandler.Instance.ErrorMessage = ResMgr.Instance.GetString("StLtMgrReqNotAllowed");
 					}
 					else
 					{

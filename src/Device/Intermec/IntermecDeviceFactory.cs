@@ -18,7 +18,7 @@ namespace StockTaker.Device.Intermec
 
 		public override BarcodeScanner GetBarcodeScanner()
 		{
-			return (BarcodeScanner) new IntermecBarcodeScanner();
+			return new IntermecBarcodeScanner();
 		}
 	}
 }
