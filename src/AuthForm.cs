@@ -120,7 +120,7 @@ namespace StockTaker
 			// 
 			this.txtPassword.Enabled = false;
 			this.txtPassword.Location = new System.Drawing.Point(112, 120);
-			this.txtPassword.MaxLength = 4;
+			this.txtPassword.MaxLength = k_MaxPwLen;
 			this.txtPassword.Name = "txtPassword";
 			this.txtPassword.PasswordChar = '*';
 			this.txtPassword.Size = new System.Drawing.Size(100, 21);

@@ -139,7 +139,7 @@ namespace StockTaker
 				// strip give a 40-pixel cell and X = (240 - 40) >> 1 = 100.
 				m_AnimPos.X = ((Screen.PrimaryScreen.Bounds.Width - m_bmpAnim.Width / k_NumAnimationCells)  >> 1);
 				m_AnimPos.Y = ((Screen.PrimaryScreen.Bounds.Height - m_bmpAnim.Height * 2)  >> 1);
-				m_AnimPos.Width  = m_bmpAnim.Width  / 4;
+				m_AnimPos.Width  = m_bmpAnim.Width  / k_NumAnimationCells;
 				m_AnimPos.Height = m_bmpAnim.Height;
 
 				// The strip's top-left pixel colour is drawn as transparent.

@@ -547,7 +547,7 @@ namespace StockTaker
 						}
 
 						// Done with detail records so write the trailer for the inventory
-						if( !CreateDetailTrailer( ref record, recNo, k_DetailRecLen ) )
+						if( !CreateDetailTrailer( ref record, recNo, k_DetailTrailerLen ) )
 						{
 							throw( new Exception ("Failed to create detail trailer" ) );
 						}
@@ -648,7 +648,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailHeader; i++)
 					{
 						if ( i < inv.InventoryMnemonic.Length )
 						{
@@ -699,7 +699,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailHeader; i++)
 					{
 						if ( i < inv.InventoryMnemonic.Length )
 						{
@@ -750,7 +750,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// nPopulate 'Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailHeader; i++)
 					{
 						if ( i < inv.InventoryMnemonic.Length )
 						{
@@ -808,7 +808,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailHeader; i++)
 					{
 						if ( i < inv.InventoryMnemonic.Length )
 						{
@@ -867,7 +867,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'Inventory ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailHeader; i++)
 					{
 						if ( i < StockListMgr.Instance.supplyInventory.Length )
 						{
@@ -896,7 +896,7 @@ namespace StockTaker
 					}
 
 					// Populate filler
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld6DetailHeader; i++)
 					{
 						szRecord += " ";
 					}
@@ -916,10 +916,10 @@ namespace StockTaker
 			{
 				try
 				{
-					szRecord = "040 ";
+					szRecord = k_PtIssueHeader + " ";
 
 					// Insert Supply Inventory
-					szRecord += StockListMgr.Instance.supplyInventory.PadRight(10).Substring(0,10);
+					szRecord += StockListMgr.Instance.supplyInventory.PadRight(k_Fld3DetailHeader).Substring(0,k_Fld3DetailHeader);
 
 					// Insert Date
 					szRecord += System.DateTime.Now.ToString("yyyyMMdd");
@@ -928,7 +928,7 @@ namespace StockTaker
 					szRecord += new string(' ', k_Fld5DetailHeader);
 
 					// Space for filler
-					szRecord += new string(' ', 10);
+					szRecord += new string(' ', k_Fld6DetailHeader);
 
 					szRecord += k_CRLF;
 				}
@@ -966,7 +966,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'PAR'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailRec; i++)
 					{
 						if ( i < item.StockNumber.Length )
 						{
@@ -979,7 +979,7 @@ namespace StockTaker
 					}
 
 					// Populate 'Packed Quantity'
-					for ( int i = 0; i < 10 - item.QuantityOnHand.ToString().Length ; i++)
+					for ( int i = 0; i < k_Fld4DetailRec - item.QuantityOnHand.ToString().Length ; i++)
 					{
 						szRecord += "0";
 					}
@@ -987,7 +987,7 @@ namespace StockTaker
 					szRecord += item.QuantityOnHand.ToString();
 
 					// Populate 'Unit Amount'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld5DetailRec; i++)
 					{
 						szRecord += " ";
 					}
@@ -1021,7 +1021,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'PAR'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailRec; i++)
 					{
 						if ( i < item.StockNumber.Length )
 						{
@@ -1034,7 +1034,7 @@ namespace StockTaker
 					}
 
 					// Populate 'Packed Quantity'
-					for ( int i = 0; i < 10 - item.QuantityOnHand.ToString().Length ; i++)
+					for ( int i = 0; i < k_Fld4DetailRec - item.QuantityOnHand.ToString().Length ; i++)
 					{
 						szRecord += "0";
 					}
@@ -1042,7 +1042,7 @@ namespace StockTaker
 					szRecord += item.QuantityOnHand.ToString();
 
 					// Populate 'Unit Amount'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld5DetailRec; i++)
 					{
 						szRecord += " ";
 					}
@@ -1077,7 +1077,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'PAR'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailRec; i++)
 					{
 						if ( i < item.StockNumber.Length )
 						{
@@ -1090,13 +1090,13 @@ namespace StockTaker
 					}
 
 					// Populate 'Dep IssueID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld4DetailRec; i++)
 					{
 						szRecord += " ";
 					}		
 	
 					// Populate 'Packed Quantity'
-					for ( int i = 0; i < 10 - item.QuantityOnHand.ToString().Length ; i++)
+					for ( int i = 0; i < k_Fld5DetailRec - item.QuantityOnHand.ToString().Length ; i++)
 					{
 						szRecord += "0";
 					}
@@ -1132,7 +1132,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'PAR'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailRec; i++)
 					{
 						if ( i < item.StockNumber.Length )
 						{
@@ -1145,13 +1145,13 @@ namespace StockTaker
 					}
 
 					// Populate 'Dep Return ID'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld4DetailRec; i++)
 					{
 						szRecord += " ";
 					}		
 	
 					// Packed Quantity
-					for ( int i = 0; i < 10 - item.QuantityOnHand.ToString().Length ; i++)
+					for ( int i = 0; i < k_Fld5DetailRec - item.QuantityOnHand.ToString().Length ; i++)
 					{
 						szRecord += "0";
 					}
@@ -1187,7 +1187,7 @@ namespace StockTaker
 					szRecord += " ";
 
 					// Populate 'PAR'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld3DetailRec; i++)
 					{
 						if ( i < item.StockNumber.Length )
 						{
@@ -1200,13 +1200,13 @@ namespace StockTaker
 					}
 
 					// Populate 'Packed Quantity'
-					for ( int i = 0; i < 10; i++)
+					for ( int i = 0; i < k_Fld4DetailRec; i++)
 					{
 						szRecord += " ";
 					}		
 	
 					// Populate 'Unit Amount'
-					for ( int i = 0; i < 10 - item.QuantityOnHand.ToString().Length ; i++)
+					for ( int i = 0; i < k_Fld5DetailRec - item.QuantityOnHand.ToString().Length ; i++)
 					{
 						szRecord += "0";
 					}
@@ -1234,14 +1234,14 @@ namespace StockTaker
 			{
 				try
 				{
-					szRecord = "041 "; // the value for 'Transaction Type'
+					szRecord = k_PtIssueRec + " "; // the value for 'Transaction Type'
 
-					szRecord += item.StockNumber.PadRight(10).Substring(0,10); // PAR
+					szRecord += item.StockNumber.PadRight(k_Fld3DetailRec).Substring(0,k_Fld3DetailRec); // PAR
 
-					szRecord += new string(' ', 10); // Pt. Issue ID
+					szRecord += new string(' ', k_Fld4DetailRec); // Pt. Issue ID
 
 					// Packed quantity
-					szRecord += item.QuantityOnHand.ToString().PadLeft(10,'0');
+					szRecord += item.QuantityOnHand.ToString().PadLeft(k_Fld5DetailRec,'0');
 
 					// Patient ID
 					szRecord += StockListMgr.Instance.PatientID.PadRight(k_Fld6DetailRec).Substring(0,k_Fld6DetailRec);
@@ -1286,7 +1286,7 @@ namespace StockTaker
 				szRecord += " ";
 
 				// Write the number of records in the file
-				for ( int i = 0; i < 6 - numRecs.ToString().Length ; i++)
+				for ( int i = 0; i < k_Fld3DetailTrailer - numRecs.ToString().Length ; i++)
 				{
 					szRecord += "0";
 				}

@@ -81,7 +81,7 @@ namespace StockTaker
 			this.txtQuantity.Enabled = false;
 			this.txtQuantity.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold);
 			this.txtQuantity.Location = new System.Drawing.Point(104, 128);
-			this.txtQuantity.MaxLength = 6;
+			this.txtQuantity.MaxLength = k_MaxQtyLen;
 			this.txtQuantity.Name = "txtQuantity";
 			this.txtQuantity.Size = new System.Drawing.Size(80, 25);
 			this.txtQuantity.TabIndex = 16;
