@@ -292,7 +292,7 @@ namespace StockTaker
 		{
 			MainForm.MoveWindow(
 				MainForm.FindWindow("MS_SIPBUTTON", null),
-				MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
+				MainForm.SIP_ICON_LEFT, MainForm.SIP_ICON_TOP, MainForm.SIP_ICON_WIDTH, MainForm.SIP_ICON_HEIGHT);
 			try
 			{
 				this.barcodeScanner = DeviceFacade.GetBarcodeScanner(this);

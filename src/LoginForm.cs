@@ -279,7 +279,7 @@ namespace StockTaker
 
                 // Finds the window with class name MS_SIPBUTTON and moves it to a fixed position
                 // and size on every load.
-                MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
+                MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_LEFT, MainForm.SIP_ICON_TOP, MainForm.SIP_ICON_WIDTH, MainForm.SIP_ICON_HEIGHT);
             }
 
             catch (Exception oEx)

@@ -35,10 +35,10 @@ namespace StockTaker
 		public const int SHOW_SIP						= 1;
 		public const int HIDE_SIP						= 0;
 
-		public const int SIP_ICON_XTOP                  = 24;
-		public const int SIP_ICON_XBOTTOM               = 36;
-		public const int SIP_ICON_YTOP                  = 204;
-		public const int SIP_ICON_YBOTTOM               = 295;
+		public const int SIP_ICON_HEIGHT                = 24;
+		public const int SIP_ICON_WIDTH                 = 36;
+		public const int SIP_ICON_LEFT                  = 204;
+		public const int SIP_ICON_TOP                   = 295;
 
 		private const int SHDB_SHOW                     = 0x0001;
 		private const int SHDB_HIDE                     = 0x0002;
@@ -424,7 +424,7 @@ namespace StockTaker
 			// mnuItmHelp
 			// 
 			this.mnuItmHelp.Text = "Help";
-			this.mnuItmHelp.Click += new System.EventHandler(this.menuItem1_Click);
+			this.mnuItmHelp.Click += new System.EventHandler(this.mnuItmHelp_Click);
 			// 
 			// mnuItmStockReceiver
 			// 
@@ -594,12 +594,12 @@ namespace StockTaker
         private void ApplicationInitialisation()
         {
             string shortCutpath = String.Empty;
-            string parameters = String.Empty;
+            string appPath = String.Empty;
             string path = String.Empty;
 
             this.mnuItmStockReceiver.Enabled = IniMgr.Instance.Components.Contains(ComponentType.STOCKRECEIVER); 
 						
-            shortCutpath = System.IO.Path.Combine("\\Windows\\StartUp\\", "StockTaker.lnk");
+            shortCutpath = System.IO.Path.Combine(IniMgr.START_UP_PATH, IniMgr.LINK_NAME);
             
             /*
              * We have assumed that the executable and the library are both in the same directory, so 
@@ -608,20 +608,20 @@ namespace StockTaker
             
             //KioskMode assumes that the StockTake DLL is loaded properly from the working directory of the executable. 
             path = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
-            parameters = System.IO.Path.Combine(path, "StockTaker.exe");
-            parameters = parameters.Insert(0, "\"");
-            parameters = parameters.Insert(parameters.Length, "\"");
+            appPath = System.IO.Path.Combine(path, IniMgr.EXECUTABLE_NAME);
+            appPath = appPath.Insert(0, "\"");
+            appPath = appPath.Insert(appPath.Length, "\"");
 
             if (IniMgr.Instance.KioskMode)
             {
-                if (!File.Exists(shortCutpath) && !SHCreateShortcut(shortCutpath, parameters))
+                if (!File.Exists(shortCutpath) && !SHCreateShortcut(shortCutpath, appPath))
                     throw(new Exception("Failed to create shortcut or shortcut already exists."));
                 
-                if (!CeRunAppAtEvent(parameters, MainForm.NOTIFICATION_EVENT_NONE))
+                if (!CeRunAppAtEvent(appPath, MainForm.NOTIFICATION_EVENT_NONE))
                 {
                     throw(new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr")));
                 }
-                if (!CeRunAppAtEvent(parameters, MainForm.NOTIFICATION_EVENT_WAKEUP))
+                if (!CeRunAppAtEvent(appPath, MainForm.NOTIFICATION_EVENT_WAKEUP))
                 {
                     throw(new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr")));
                 }
@@ -631,7 +631,7 @@ namespace StockTaker
             {
                 if (File.Exists(shortCutpath))
                     File.Delete(shortCutpath);
-                if (!CeRunAppAtEvent(parameters, MainForm.NOTIFICATION_EVENT_NONE))
+                if (!CeRunAppAtEvent(appPath, MainForm.NOTIFICATION_EVENT_NONE))
                 {
                     throw(new Exception(ResMgr.Instance.GetString("MainFrmKisokSetupErr")));
                 }
@@ -814,8 +814,8 @@ namespace StockTaker
         private void cmdStartNew_Click(object sender, System.EventArgs e)
 		{
             DialogResult dialogResult = DialogResult.No;
-            string szTrans_type = ResMgr.Instance.GetString("MainFrmConfirmNewStockTake") + "  Your current transaction type is set as: " + this.cboTransaction.SelectedItem.ToString() + ".  Do you want to continue?";
-            dialogResult = MessageBox.Show(szTrans_type, "Delete Old Transaction",
+            string szConfirmMsg = ResMgr.Instance.GetString("MainFrmConfirmNewStockTake") + "  Your current transaction type is set as: " + this.cboTransaction.SelectedItem.ToString() + ".  Do you want to continue?";
+            dialogResult = MessageBox.Show(szConfirmMsg, "Delete Old Transaction",
                     MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
             if (dialogResult == DialogResult.Yes)
             {
@@ -916,7 +916,7 @@ namespace StockTaker
                     string szLine = "";
                     string[] arrSzLine = null;
                     StreamReader sr = null;
-                    sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + "\\Incomplete.txt");
+                    sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName);
                     szLine = sr.ReadLine();
                     sr.Close();
                     arrSzLine = szLine.Split("\t".ToCharArray());
@@ -1058,7 +1058,7 @@ namespace StockTaker
 					string szLine = "";
 					string[] arrSzLine = null;
 					StreamReader sr = null;
-					sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + "\\Incomplete.txt");
+					sr = new StreamReader(IniMgr.Instance.IncompleteTractPath + FileMgr.Instance.IncompleteFileName);
 					szLine = sr.ReadLine();
 					sr.Close();
 					arrSzLine = szLine.Split("\t".ToCharArray());
@@ -1121,7 +1121,7 @@ namespace StockTaker
 		{
             DialogResult dialogResult = DialogResult.Cancel;
 
-			MoveWindow(FindWindow("MS_SIPBUTTON", null), SIP_ICON_YTOP, SIP_ICON_YBOTTOM, SIP_ICON_XBOTTOM, SIP_ICON_XTOP);
+			MoveWindow(FindWindow("MS_SIPBUTTON", null), SIP_ICON_LEFT, SIP_ICON_TOP, SIP_ICON_WIDTH, SIP_ICON_HEIGHT);
 
             if (IniMgr.Instance.KioskMode)
             {
@@ -1139,7 +1139,7 @@ namespace StockTaker
             }
 		}
 
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void mnuItmHelp_Click(object sender, System.EventArgs e)
 		{
 			HelpForm objHelpForm = new HelpForm();
 			objHelpForm.Show();

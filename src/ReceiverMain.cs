@@ -17,10 +17,10 @@ namespace StockTaker
         private const int k_TimerInterval = 500;
         private const int k_NumAnimationCells = 4;
         private const int k_MaxLength = 0xff;
-        public const int SIP_ICON_XTOP = 24;
-        public const int SIP_ICON_XBOTTOM = 36;
-        public const int SIP_ICON_YTOP = 204;
-        public const int SIP_ICON_YBOTTOM = 295;
+        public const int SIP_ICON_HEIGHT = 24;
+        public const int SIP_ICON_WIDTH = 36;
+        public const int SIP_ICON_LEFT = 204;
+        public const int SIP_ICON_TOP = 295;
         private const int SHDB_SHOW = 1;
         private const int SHDB_HIDE = 2;
         private System.Windows.Forms.PictureBox pbxStockTakerLogo;
@@ -296,7 +296,7 @@ namespace StockTaker
                 }
 
                 // Form the key and app path
-                startupDir = System.IO.Path.Combine(@"\Windows\StartUp\", IniMgr.LINK_NAME);
+                startupDir = System.IO.Path.Combine(IniMgr.START_UP_PATH, IniMgr.LINK_NAME);
                 currentExeDir = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 appDir = System.IO.Path.Combine(currentExeDir, IniMgr.EXECUTABLE_NAME);
 
@@ -423,7 +423,7 @@ namespace StockTaker
         {
             DialogResult dialogResult = DialogResult.Cancel;
 
-            ReceiverMain.MoveWindow( ReceiverMain.FindWindow("MS_SIPBUTTON", null), SIP_ICON_YTOP, SIP_ICON_YBOTTOM, SIP_ICON_XBOTTOM, SIP_ICON_XTOP);
+            ReceiverMain.MoveWindow( ReceiverMain.FindWindow("MS_SIPBUTTON", null), SIP_ICON_LEFT, SIP_ICON_TOP, SIP_ICON_WIDTH, SIP_ICON_HEIGHT);
               
 
             if (IniMgr.Instance.KioskMode)

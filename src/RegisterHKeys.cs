@@ -33,18 +33,18 @@ namespace StockTaker
 		public static void RegisterRecordKey(IntPtr hWnd)
 		{
 			//HW HardKeys on Barcode trigger to record
-			UnregisterFunc1(KeyModifiers.Windows, 193) ;
+			UnregisterFunc1(KeyModifiers.Windows, (int)KeysHardware.Hardware1) ;
 			// Each key is released with UnregisterFunc1 right before RegisterHotKey, so it is
 			// freed from any earlier holder before this handle claims it.
-			RegisterHotKey(hWnd, 193, KeyModifiers.Windows , 193 ) ;
-			UnregisterFunc1(KeyModifiers.Windows, 194) ;
-			RegisterHotKey(hWnd, 194, KeyModifiers.Windows , 194 ) ;
-			UnregisterFunc1(KeyModifiers.Windows, 195) ;
-			RegisterHotKey(hWnd, 195, KeyModifiers.Windows , 195 ) ;
-			UnregisterFunc1(KeyModifiers.Windows, 196) ;
-			RegisterHotKey(hWnd, 196, KeyModifiers.Windows , 196 ) ;
-			UnregisterFunc1(KeyModifiers.Windows, 197) ;
-			RegisterHotKey(hWnd, 197, KeyModifiers.Windows , 197 ) ;
+			RegisterHotKey(hWnd, (int)KeysHardware.Hardware1, KeyModifiers.Windows , (int)KeysHardware.Hardware1 ) ;
+			UnregisterFunc1(KeyModifiers.Windows, (int)KeysHardware.Hardware2) ;
+			RegisterHotKey(hWnd, (int)KeysHardware.Hardware2, KeyModifiers.Windows , (int)KeysHardware.Hardware2 ) ;
+			UnregisterFunc1(KeyModifiers.Windows, (int)KeysHardware.Hardware3) ;
+			RegisterHotKey(hWnd, (int)KeysHardware.Hardware3, KeyModifiers.Windows , (int)KeysHardware.Hardware3 ) ;
+			UnregisterFunc1(KeyModifiers.Windows, (int)KeysHardware.Hardware4) ;
+			RegisterHotKey(hWnd, (int)KeysHardware.Hardware4, KeyModifiers.Windows , (int)KeysHardware.Hardware4 ) ;
+			UnregisterFunc1(KeyModifiers.Windows, (int)KeysHardware.Hardware5) ;
+			RegisterHotKey(hWnd, (int)KeysHardware.Hardware5, KeyModifiers.Windows , (int)KeysHardware.Hardware5 ) ;
 		}
 
 	}

@@ -397,9 +397,9 @@ namespace StockTaker
         {
             DialogResult dlgRes = DialogResult.Cancel;
             
-            AuthForm fAuth = new AuthForm(m_szErr);
-            dlgRes = fAuth.ShowDialog();
-            fAuth.Dispose();
+            AuthForm authForm = new AuthForm(m_szErr);
+            dlgRes = authForm.ShowDialog();
+            authForm.Dispose();
             if (dlgRes != DialogResult.OK)
             {
                 // no authentication carry on and close, once the form has been shown
@@ -440,11 +440,10 @@ namespace StockTaker
                 cboDefaultStart.Items.Add(ComponentType.NONE);
                 cboDefaultStart.SelectedIndex = 0;
             }
-            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_YTOP, MainForm.SIP_ICON_YBOTTOM, MainForm.SIP_ICON_XBOTTOM, MainForm.SIP_ICON_XTOP);
+            MainForm.MoveWindow(MainForm.FindWindow("MS_SIPBUTTON", null), MainForm.SIP_ICON_LEFT, MainForm.SIP_ICON_TOP, MainForm.SIP_ICON_WIDTH, MainForm.SIP_ICON_HEIGHT);
 
             // populate oem details
-            string sOemInfo = DeviceFacade.GetOemInfo();
-            lblOEMdetails.Text = "Device Info: " + sOemInfo;
+            lblOEMdetails.Text = "Device Info: " + DeviceFacade.GetOemInfo();
         }
 
         protected override void Dispose(bool disposing)
