@@ -115,7 +115,8 @@ namespace StockTaker
 		{
 			// The DIB section must be selected into the memory DC before BitBlt. Its pixels are
 			// then read through pBits and the GDI objects are released afterwards.
-			var hdc = GetDC(GetHwnd());
+			var hWnd = GetHwnd();
+			var hdc = GetDC(hWnd);
 			var dc = CreateCompatibleDC(hdc);
 			var bi = GetInfoHeader();
 			var pBits = System.IntPtr.Zero;
@@ -132,7 +133,7 @@ namespace StockTaker
 			SelectObject(dc, hOld);
 			DeleteObject(sigBmp);
 			DeleteDC(dc);
-			ReleaseDC(GetHwnd(), hdc);
+			ReleaseDC(hWnd, hdc);
 			return res;
 		}
 		/// <summary>

@@ -97,7 +97,7 @@ namespace StockTaker
 					if (m_Graphic != null) m_Graphic.Dispose();
 					if (m_bmpAnim != null) m_bmpAnim.Dispose();
 					m_Attr.Dispose();
-				m_WebMethodMonitor.Dispose();
+					m_WebMethodMonitor.Dispose();
 				}
 			}
 			base.Dispose(disposing);
