@@ -275,7 +275,7 @@ namespace StockTaker.Tests
 			Assert.Equal(written, Transmission());
 		}
 
-		static void Key(Form form, Keys key)
+		internal static void Key(Form form, Keys key)
 		{
 			typeof(Control).GetMethod("OnKeyDown", Any).Invoke(form, new object[] { new KeyEventArgs(key) });
 		}

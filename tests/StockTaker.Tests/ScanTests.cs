@@ -156,7 +156,7 @@ namespace StockTaker.Tests
 		/// <summary>The Dolphin's trigger pressed and let go on the form: the Print key of this machine's keyboard (X11) arrives as PrintScreen.</summary>
 		static void Trigger(Form form)
 		{
-			typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
+			CountTests.Key(form, Keys.PrintScreen);
 			typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.PrintScreen) });
 		}
 
